@@ -1,0 +1,39 @@
+using UnityEngine;
+
+[RequireComponent(typeof(ObjectCollideAndSound))]
+public class Board : MonoBehaviour {
+
+	#region Fields
+	[SerializeField]
+	private SmartAudio startMatchSound;
+
+	[SerializeField]
+	private GameObject uiGameObject;
+
+	protected IBoardElement[] boardElements;
+	protected IBoardDynamicElement[] boardDynamicElements;
+	protected ObjectCollideAndSound collideAndSound;
+	#endregion
+
+	#region Methods
+	/// <summary>
+	/// Subclasses must call this in Awake before touching the element arrays. Inactive children are
+	/// included, and uiGameObject must be assigned.
+	/// </summary>
+	protected void Initialize() {
+		boardElements = transform.GetComponentsInChildren<IBoardElement>(true);
+
+		IBoardDynamicElement[] boardScenaElements = transform.GetComponentsInChildren<IBoardDynamicElement>(true);
+		IBoardDynamicElement[] boardUIElements = uiGameObject.GetComponentsInChildren<IBoardDynamicElement>(true);
+		// Scene elements come first, then UI elements, so begin and end calls reach them in that
+		// order.
+		boardDynamicElements = new IBoardDynamicElement[boardScenaElements.Length + boardUIElements.Length];
+		boardScenaElements.CopyTo(boardDynamicElements, 0);
+		boardUIElements.CopyTo(boardDynamicElements, boardScenaElements.Length);
+
+		collideAndSound = GetComponent<ObjectCollideAndSound>();
+		collideAndSound.SetAudio(startMatchSound);
+	}
+	#endregion
+
+}

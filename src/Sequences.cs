@@ -1,0 +1,20 @@
+using DG.Tweening;
+using UnityEngine;
+
+public class Sequences : MonoBehaviour
+{
+    public Transform target;
+
+    void Start()
+    {
+        Sequence mySequence = DOTween.Sequence();
+        mySequence.Append(target.DOMoveY(2, 1));
+        mySequence.Join(target.DORotate(new Vector3(0, 135, 0), 1));
+        mySequence.Append(target.DOScaleY(0.2f, 1));
+        // Inserted at 0 with the 2 s length built so far, so the X move spans both steps; 4 yoyo
+        // loops go forward and back twice.
+        mySequence.Insert(0, target.DOMoveX(4, mySequence.Duration()).SetRelative());
+        mySequence.SetLoops(4, LoopType.Yoyo);
+    }
+
+}
