@@ -73,6 +73,10 @@ namespace UnityEngine
         {
             World.Reset();
             SceneManagement.SceneManager.Reset();
+            if (WorldReset != null) WorldReset();
         }
+
+        /// <summary>Raised when the world is emptied, so that static state outside the engine starts again.</summary>
+        public static event Action WorldReset;
     }
 }

@@ -12,7 +12,7 @@ namespace Assets.Platform.WebApi.Core
         /// Example: GetPropertyName(() =&gt; obj.Name) returns "Name". Any lambda body that is not
         /// a member access throws ArgumentException.
         /// </summary>
-        public static string GetPropertyName<T>(Expression<Func<T>> propertyLambda)
+        public static string GetPropertyName<T>(this Expression<Func<T>> propertyLambda)
         {
             var me = propertyLambda.Body as MemberExpression;
             if (me == null)
