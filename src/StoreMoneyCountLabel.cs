@@ -1,7 +1,6 @@
 using UnityEngine;
 using Assets.Platform.WebApi;
 using Assets.Platform.WebApi.Core;
-using Assets.Platform.MoneyCount.Scripts;
 
 /// <summary>
 /// Awake only logs; StoreHolder destroys this component and adds the type named by its

@@ -5,7 +5,6 @@ using UnityEngine;
 using Assets.Platform.Common;
 using Assets.Platform.ForceUpdate;
 using Assets.Platform.WebApi.Core;
-using Assets.Platform.PlayerServer.Shop;
 
 namespace Assets.Platform.WebApi
 {

@@ -1,4 +1,3 @@
-using Assets.Platform.CommonApplicationScripts;
 using Assets.Platform.Common;
 using Assets.Platform.LeaderBoard.Scripts.View;
 using Assets.Platform.WebApi;

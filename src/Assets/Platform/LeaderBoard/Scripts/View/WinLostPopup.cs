@@ -1,12 +1,10 @@
 using Assets.Platform.Common;
 using Assets.Platform.WebApi;
-using Assets.Platform.WebApi.ApiModel;
 using Assets.Platform.WebApi.Core;
 using Assets.Platform.WebApi.DTO;
 
 namespace Assets.Platform.LeaderBoard.Scripts.View
 {
-  using JetBrains.Annotations;
   using UnityEngine;
 
   /// <summary>
