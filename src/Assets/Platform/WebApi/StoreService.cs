@@ -10,5 +10,13 @@ namespace Assets.Platform.WebApi
         {
             SafeRequestAuth("stores/getAll", callback);
         }
+
+        /// <summary>
+        /// Sends a paid purchase's receipt; the server credits the product and answers the wallet.
+        /// </summary>
+        public void Purchase(PurchaseRequest purchase, Action<Dictionary<string, decimal>> callback)
+        {
+            SafeRequestAuth("store/purchase", purchase, callback);
+        }
     }
 }
