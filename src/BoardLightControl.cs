@@ -59,7 +59,7 @@ public class BoardLightControl : MonoBehaviour {
 
 		if (e.name == "peg/activate")
 		{
-			lampGroups.ToList().ForEach(i => i.PlayAnimation("DisableLight_cw_" + e.state_id, restart: true, layer: 2));
+			lampGroups.ToList().ForEach(i => i.PlayAnimation("DisableLight_cw_" + e.state_id));
 
 			if(e.state_id == 3)
 				lampGroups.ToList().ForEach(i => i.PlayAnimation("Star_Rotate"));
@@ -67,7 +67,7 @@ public class BoardLightControl : MonoBehaviour {
 		if (e.name == "peg/clear")
 		{
 			lampGroups.ToList().ForEach(i => i.PlayAnimation("Star_Rotate"));
-			lampGroups.ToList().ForEach(i => i.PlayAnimation("DisableLight_cw_" + e.state_id, restart: true, layer: 2));
+			lampGroups.ToList().ForEach(i => i.PlayAnimation("DisableLight_cw_" + e.state_id));
 		}
 		if (e.name == "bumper/popup")
 		{
@@ -84,7 +84,7 @@ public class BoardLightControl : MonoBehaviour {
 		if (e.name == "sideHole/activate")
 		{	
 			// Even hole ids play the sweep reversed, giving opposite directions for paired holes.
-			lampGroups.ToList().ForEach(i => i.PlayAnimation("DisableLight_cw_" + 1, reverse: e.object_id % 2 == 0));
+			lampGroups.ToList().ForEach(i => i.PlayAnimation("DisableLight_cw_" + 1, isOppositeDirection: e.object_id % 2 == 0));
 		}
 		
 		if (e.name == "match/start" || e.name == "match/unstop")

@@ -546,7 +546,7 @@ public class LevelAndLayoutManager : MonoBehaviour
 				yield return new WaitForEndOfFrame();
 			}
 			while (isBigWinPauseNow || uiWinMM.IsWinMessagesActive);
-			bigButton.SetRealInterractability(realInterractable: false);
+			bigButton.SetRealInterractability(isInterractable: false);
 			matchManager.PauseCurrentMatch();
 			levelSwitch.gameObject.SetActive(true);
 			levelSwitchTitleText.text = GetLevelTitle(currLevel);
@@ -565,7 +565,7 @@ public class LevelAndLayoutManager : MonoBehaviour
 			}
 			yield return new WaitForSeconds(3.5f);
 			matchManager.UnpauseCurrentMatch();
-			bigButton.SetRealInterractability(realInterractable: true);
+			bigButton.SetRealInterractability(isInterractable: true);
 		}
 		ApplyActivnessForCurrLLAndSlots();
 		board.LayoutRestart();
@@ -588,7 +588,7 @@ public class LevelAndLayoutManager : MonoBehaviour
 	/// </summary>
 	private IEnumerator ShowUIForFirstLL()
 	{
-		bigButton.SetRealInterractability(realInterractable: false);
+		bigButton.SetRealInterractability(isInterractable: false);
 		matchManager.PauseCurrentMatch();
 		levelSwitch.gameObject.SetActive(true);
 		levelSwitchTitleText.text = GetLevelTitle(currLevel);
@@ -596,7 +596,7 @@ public class LevelAndLayoutManager : MonoBehaviour
 		levelSwitchAnimator.SetTrigger("Show");
 		yield return new WaitForSeconds(4f);
 		matchManager.UnpauseCurrentMatch();
-		bigButton.SetRealInterractability(realInterractable: true);
+		bigButton.SetRealInterractability(isInterractable: true);
 		if (levelSwitch.gameObject.activeInHierarchy)
 		{
 			yield return new WaitForSeconds(1f);
