@@ -66,7 +66,7 @@ namespace Player
 
         private static void Screen()
         {
-            foreach (var t in EngineHost.ActiveTexts()) Console.WriteLine(t.Key + ": " + t.Value);
+            foreach (var t in EngineHost.ActiveTexts()) Console.WriteLine(t.path + ": " + t.text);
             foreach (var popup in Scenes.OpenPopups()) Console.WriteLine("popup open: " + popup);
         }
     }

@@ -67,7 +67,7 @@ public class ClassicBoard : Board {
 					var names = Enum.GetNames(typeof(EndRoundDialogType));
 					var index = Array.IndexOf<string>(names, winMessage.Id);
 					if (index >= 0) {
-						endRDM.ShowDialog((EndRoundDialogType)index, moneyWeWon);
+						endRDM.ShowDialog((EndRoundDialogType)index, moneyWeWon, false);
 					}
 				}
 			}

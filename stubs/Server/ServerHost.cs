@@ -25,7 +25,7 @@ namespace GameServerStandIn
         private ServerHost(string baseLink, string dataFolder)
         {
             link = new Uri(baseLink);
-            State = new ServerState(dataFolder ?? Path.Combine(AppContext.BaseDirectory, "server-data"));
+            State = new ServerState(dataFolder ?? Path.Combine(AppContext.BaseDirectory, "data"));
         }
 
         /// <summary>Starts the server at the base link (e.g. http://127.0.0.1:5080/api/).</summary>
