@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Player
 {
@@ -13,10 +14,22 @@ namespace Player
             camera.transform.position = new Vector3(0, 0, -10);
             var board = Obj("Board", null);
             board.tag = "Board";
-            GameParts(board);
+            var ui = UI("GameUI", null, typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster));
+            AddBoard(board, ui.transform);
+            AddReels(board, ui.transform);
+            AddStoreButton(ui.transform);
+            AddLeaderBoardParts(ui.transform);
+            AddSettingsButtons(ui.transform);
+            AddMiniGameParts(ui.transform);
         }
 
-        /// <summary>The parts of the game that the other issues add.</summary>
-        static partial void GameParts(GameObject board);
+        // The parts of the game, each built in its own file: the board and the reels on it, and the
+        // platform's buttons and HUD in the game's UI.
+        static partial void AddBoard(GameObject board, Transform ui);
+        static partial void AddReels(GameObject board, Transform ui);
+        static partial void AddStoreButton(Transform ui);
+        static partial void AddLeaderBoardParts(Transform ui);
+        static partial void AddSettingsButtons(Transform ui);
+        static partial void AddMiniGameParts(Transform ui);
     }
 }

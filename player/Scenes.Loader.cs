@@ -25,15 +25,21 @@ namespace Player
             Set(platform, "prefabFaceBook", FaceBookPrefab());
             Set(platform, "prefabLoader", LoaderPrefab());
             Set(platform, "prefabNoConnectionHolder", NoConnectionPrefab());
-            PlatformModules(platform);
+            AddStore(platform);
+            AddLeaderBoard(platform);
+            AddInGameSettings(platform);
+            AddMiniGames(platform);
 
             // Kept across scenes as children of the platform root, which keeps itself.
             Obj("AppStart", root.transform, typeof(AppStart));
             Obj("Location", root.transform, typeof(Location));
         }
 
-        /// <summary>The modules that the other parts of the platform add.</summary>
-        static partial void PlatformModules(PlatformMain platform);
+        // The platform's other modules, each built in its own file.
+        static partial void AddStore(PlatformMain platform);
+        static partial void AddLeaderBoard(PlatformMain platform);
+        static partial void AddInGameSettings(PlatformMain platform);
+        static partial void AddMiniGames(PlatformMain platform);
 
         private static GameObject UICameraPrefab()
         {

@@ -69,7 +69,16 @@ namespace GameServerStandIn
             MapAuth(web, prefix);
             MapSettings(web, prefix);
             MapMatch(web, prefix);
+            MapStore(web, prefix);
+            MapLeaderboards(web, prefix);
+            MapUpdates(web, prefix);
         }
+
+        // The endpoints of the store and bonuses, the leaderboards and items, and the update check,
+        // each in its own file.
+        partial void MapStore(WebApplication web, string prefix);
+        partial void MapLeaderboards(WebApplication web, string prefix);
+        partial void MapUpdates(WebApplication web, string prefix);
 
         /// <summary>A JSON reply with the DTOs' own member names.</summary>
         internal static IResult Json(object value)
