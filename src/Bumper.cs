@@ -138,6 +138,8 @@ public class Bumper : MonoBehaviour, IBoardElement
 
 	public void Reset()
 	{
+		if (!gameObject.activeInHierarchy) return;
+
 		foreach (var x in lightSprites)
 		{
 			x.color = SetAlphaToColor(x.color, 0.25f);
