@@ -31,6 +31,7 @@ namespace GameServerStandIn
                         player = guest ?? State.NewPlayer();
                     }
                     player.AccessToken = Guid.NewGuid().ToString("N");
+                    player.FacebookSession = !string.IsNullOrEmpty(fbToken);
                 }
                 Console.WriteLine("[server] login " + player.Id + (string.IsNullOrEmpty(fbToken) ? " as guest" : " with Facebook"));
                 return Json(new { player.GuestToken, player.AccessToken });
@@ -40,6 +41,7 @@ namespace GameServerStandIn
             {
                 var player = Caller(request);
                 if (player == null) return Results.Unauthorized();
+                lock (State.Lock) player.FacebookSession = false;
                 Console.WriteLine("[server] Facebook logout " + player.Id);
                 return Results.Ok();
             });

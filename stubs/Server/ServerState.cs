@@ -17,6 +17,8 @@ namespace GameServerStandIn
         public string AccessToken;
         /// <summary>The Facebook token of the linked Facebook user, if any.</summary>
         public string FbAccessToken;
+        /// <summary>Whether the player's session was opened with Facebook (until auth/FacebookLogout).</summary>
+        public bool FacebookSession;
         public Dictionary<string, decimal> Wallet = new Dictionary<string, decimal>();
         public List<JObject> Inventory = new List<JObject>();
         public Dictionary<string, JToken> Settings = new Dictionary<string, JToken>();
