@@ -22,6 +22,8 @@ namespace GameServerStandIn
         public Dictionary<string, JToken> Settings = new Dictionary<string, JToken>();
         public string MatchId;
         public decimal RunningWin;
+        /// <summary>When each store bonus was last collected (its cooldown and timer run from then).</summary>
+        public Dictionary<string, DateTime> BonusCollectedAt = new Dictionary<string, DateTime>();
 
         public decimal Coins
         {
@@ -37,6 +39,8 @@ namespace GameServerStandIn
         public readonly List<PlayerState> Players = new List<PlayerState>();
         /// <summary>What reporting/report was told: (name, data).</summary>
         public readonly List<KeyValuePair<string, JToken>> Reports = new List<KeyValuePair<string, JToken>>();
+        /// <summary>The store transactions already credited: a receipt is credited once.</summary>
+        public readonly HashSet<string> Transactions = new HashSet<string>();
         /// <summary>"none", "optional" (Force-Update with status 200) or "mandatory" (another status); from server.json.</summary>
         public string ForceUpdate;
 
