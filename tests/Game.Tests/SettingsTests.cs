@@ -18,7 +18,7 @@ namespace Game.Tests
             world.Run("wait 1\nclick " + button);
             Assert.True(world.RunUntil(() => SceneManager.GetActiveScene().name == "Game"));
             world.Run("wait 1");
-            return world.Server.State.Players.Single();
+            return world.Server.State.ByAccessToken(AuthData.AccessToken);
         }
 
         private static string Text(string name) { return EngineHost.ActiveTexts().Single(t => t.path == Popup + "/" + name).text; }

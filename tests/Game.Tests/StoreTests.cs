@@ -31,18 +31,10 @@ namespace Game.Tests
             return EngineHost.ActiveTexts().Where(t => t.path.EndsWith(path)).Select(t => t.text).FirstOrDefault();
         }
 
-        private static World NewWorld()
-        {
-            // Unity IAP is set up once per run: a new world starts without the last world's store.
-            Purchaser.m_StoreController = null;
-            Purchaser.m_StoreExtensionProvider = null;
-            return new World();
-        }
-
         [Fact]
         public void OpeningTheStoreListsTheServersProductsAndTheBalance()
         {
-            using (var world = NewWorld())
+            using (var world = new World())
             {
                 OpenStore(world);
                 var store = world.Server.State.Data("stores")[0];
@@ -70,7 +62,7 @@ namespace Game.Tests
         [Fact]
         public void AnUnpaidPurchaseCreditsNothing()
         {
-            using (var world = NewWorld())
+            using (var world = new World())
             {
                 OpenStore(world);
                 var player = world.Server.State.Players.Single();
@@ -86,7 +78,7 @@ namespace Game.Tests
         [Fact]
         public void APaidPurchaseCreditsTheProductOnceAndUpdatesTheBalance()
         {
-            using (var world = NewWorld())
+            using (var world = new World())
             {
                 OpenStore(world);
                 var player = world.Server.State.Players.Single();
@@ -111,7 +103,7 @@ namespace Game.Tests
         [Fact]
         public void CollectingAReadyBonusCreditsItAndStartsItsTimer()
         {
-            using (var world = NewWorld())
+            using (var world = new World())
             {
                 OpenStore(world);
                 var player = world.Server.State.Players.Single();

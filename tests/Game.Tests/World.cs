@@ -31,9 +31,14 @@ namespace Game.Tests
             if (boot) Player.Host.Boot();
         }
 
-        /// <summary>Plain C# singletons of the game keep their instance in a static "instance" field.</summary>
+        /// <summary>
+        /// Plain C# singletons of the game keep their instance in a static "instance" field; Unity IAP
+        /// is set up once per run, so a new world starts without the last world's store.
+        /// </summary>
         private static void ResetLazySingletons()
         {
+            Assets.Platform.StoreComponent.Scripts.Purchaser.m_StoreController = null;
+            Assets.Platform.StoreComponent.Scripts.Purchaser.m_StoreExtensionProvider = null;
             foreach (var type in typeof(AppStart).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
             {
                 var f = type.GetField("instance", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
