@@ -78,7 +78,8 @@ namespace GameServerStandIn
         {
             if (ForceUpdate != "optional" && ForceUpdate != "mandatory") return;
             response.Headers["Force-Update"] = "true";
-            if (ForceUpdate == "mandatory") response.StatusCode = 426;
+            // Set as the reply starts, so that an endpoint's own status (Ok, Unauthorized) can't undo it.
+            if (ForceUpdate == "mandatory") response.OnStarting(() => { response.StatusCode = 426; return System.Threading.Tasks.Task.CompletedTask; });
         }
 
         public void Report(string name, JToken data)

@@ -63,8 +63,8 @@ namespace Assets.Platform.MiniGames.CatchTheLight.Scripts
 
                 // Speed comes from the next prize on the ladder; with nothing caught yet that is
                 // the bottom prize's speed, 2.
-                lampsStreak.SetSpeed(prizesStreak.CurrentSpeed);
                 lampsStreak.StartRolling();
+                lampsStreak.SetSpeed(prizesStreak.CurrentSpeed);
             }
             else if (fortuneHallState == FortuneHallState.Started)
             {

@@ -25,8 +25,9 @@ namespace Assets.Platform.MiniGames.WinLosePopup.Scripts
         {
             // Only one callback is kept; a second ShowPopup before closing replaces the first.
             this.onCloseCallBack = onCloseCallback;
-            miniGamesWinLosePopup.Init(prize, ClosePopup);
+            // Shown before Init, whose text lookups find only active objects.
             miniGamesWinLosePopup.gameObject.SetActive(true);
+            miniGamesWinLosePopup.Init(prize, ClosePopup);
 
             if (OnNeedShowHideDimmLayer != null)
             {
