@@ -17,11 +17,15 @@ namespace GameServerStandIn
         public string AccessToken;
         /// <summary>The Facebook token of the linked Facebook user, if any.</summary>
         public string FbAccessToken;
+        /// <summary>Whether the player's session was opened with Facebook (until auth/FacebookLogout).</summary>
+        public bool FacebookSession;
         public Dictionary<string, decimal> Wallet = new Dictionary<string, decimal>();
         public List<JObject> Inventory = new List<JObject>();
         public Dictionary<string, JToken> Settings = new Dictionary<string, JToken>();
         public string MatchId;
         public decimal RunningWin;
+        /// <summary>When each store bonus was last collected (its cooldown and timer run from then).</summary>
+        public Dictionary<string, DateTime> BonusCollectedAt = new Dictionary<string, DateTime>();
 
         public decimal Coins
         {
@@ -37,6 +41,8 @@ namespace GameServerStandIn
         public readonly List<PlayerState> Players = new List<PlayerState>();
         /// <summary>What reporting/report was told: (name, data).</summary>
         public readonly List<KeyValuePair<string, JToken>> Reports = new List<KeyValuePair<string, JToken>>();
+        /// <summary>The store transactions already credited: a receipt is credited once.</summary>
+        public readonly HashSet<string> Transactions = new HashSet<string>();
         /// <summary>"none", "optional" (Force-Update with status 200) or "mandatory" (another status); from server.json.</summary>
         public string ForceUpdate;
 
@@ -78,7 +84,8 @@ namespace GameServerStandIn
         {
             if (ForceUpdate != "optional" && ForceUpdate != "mandatory") return;
             response.Headers["Force-Update"] = "true";
-            if (ForceUpdate == "mandatory") response.StatusCode = 426;
+            // Set as the reply starts, so that an endpoint's own status (Ok, Unauthorized) can't undo it.
+            if (ForceUpdate == "mandatory") response.OnStarting(() => { response.StatusCode = 426; return System.Threading.Tasks.Task.CompletedTask; });
         }
 
         public void Report(string name, JToken data)
