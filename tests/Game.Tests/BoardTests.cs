@@ -1,0 +1,161 @@
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class BoardTests
+    {
+        /// <summary>Logs in as a guest and waits out the level intro of the Game scene.</summary>
+        private static void Play(World world)
+        {
+            // Coin counts its coins in play in a static; a new world starts with none.
+            typeof(Coin).GetField("_activeCoinCount", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
+            world.Run("wait 1\nclick GuestButton");
+            Assert.True(world.RunUntil(() => SceneManager.GetActiveScene().name == "Game"));
+            world.Run("wait 6");
+        }
+
+        private static JToken[] Reports(World world, string key)
+        {
+            lock (world.Server.State.Lock) return world.Server.State.Reports.Where(r => r.Key == key).Select(r => r.Value).ToArray();
+        }
+
+        private static Coin NewestCoin() { return Player.Scenes.NewestCoin().GetComponent<Coin>(); }
+
+        private static bool Active(string path) { return GameObject.FindWithTag("Board").transform.Find("Levels/" + path).gameObject.activeSelf; }
+
+        [Fact]
+        public void DroppingCoinsChargesTheBetWithinTheButtonsWindow()
+        {
+            using (var world = new World())
+            {
+                Play(world);
+                // The match start applied the server's physics: the location's gate push, left and right.
+                Assert.Equal(new Vector2(4, 6), World.Find("SideHoleLeft").GetComponent<SideHole>().impulseDirection);
+                Assert.Equal(new Vector2(-4, 6), World.Find("SideHoleRight").GetComponent<SideHole>().impulseDirection);
+                var money = User.Instance.MoneyCount;
+                world.Run("click BetUp\nclick DropButton");
+                Assert.Equal(2, NewestCoin().Denomination);
+                Assert.Equal(money - 2, User.Instance.MoneyCount);
+                Assert.True(world.RunUntil(() => Reports(world, "game/coin_dropped").Length == 1));
+
+                // Six drops fill the button's 3 s window: the seventh press drops nothing.
+                world.Run(string.Concat(Enumerable.Repeat("wait 0.1\nclick DropButton\n", 6)) + "wait 1");
+                Assert.Equal(money - 12, User.Instance.MoneyCount);
+                Assert.Equal(6, Object.FindObjectsOfType<Coin>().Length);
+                // The drop hint goes after the third drop, for good.
+                Assert.Null(World.Find("DropCoinsHint"));
+                Assert.Contains("drop_coins", PlayerPrefs.GetString("Shown FTUEs"));
+            }
+        }
+
+        [Fact]
+        public void PegsPayAndAdvanceTheLayout()
+        {
+            using (var world = new World())
+            {
+                Play(world);
+                world.Run("click DropButton\nwait 0.2");
+                var coin = NewestCoin();
+                // Clearable pegs: one hit, two hits, one hit; the solid one stays. The last clear pays 3 x 1.
+                world.Run("hit coin Peg1\nhit coin Peg4\nhit coin Peg2\nhit coin Peg3");
+                Assert.Equal(0, coin.WinAmount);
+                Assert.True(Active("level_1/layout_1"));
+                world.Run("hit coin Peg2\nwait 0.5");
+                Assert.Equal(3, coin.WinAmount);
+                Assert.False(Active("level_1/layout_1"));
+                Assert.True(Active("level_1/layout_2"));
+
+                // Level-up pegs: each round of all three pegs pays 6 x state; a peg hit twice counts once.
+                world.Run("hit coin Peg1\nhit coin Peg1\nhit coin Peg2");
+                Assert.Equal(3, coin.WinAmount);
+                world.Run("hit coin Peg3");
+                Assert.Equal(3 + 6, coin.WinAmount);
+                world.Run("hit coin Peg1\nhit coin Peg2\nhit coin Peg3\nhit coin Peg1\nhit coin Peg2\nhit coin Peg3");
+                Assert.Equal(3 + 6 + 12 + 18, coin.WinAmount);
+                Assert.Equal(39, User.Instance.MoneyWonCount);
+                Assert.True(world.RunUntil(() => Reports(world, "game/pegs_cleared").Length == 2));
+                Assert.Equal(new[] { 3, 18 }, Reports(world, "game/pegs_cleared").Select(r => (int)r["pegs_count"]).OrderBy(n => n));
+                Assert.True(world.RunUntil(() => Reports(world, "game/play").Any(r => (string)r["level_id"] == "2")));
+            }
+        }
+
+        [Fact]
+        public void ACoinInTheDrainReportsItsTokenAndGoesBackToThePool()
+        {
+            using (var world = new World())
+            {
+                Play(world);
+                var player = world.Server.State.Players.Single();
+                var coins = player.Coins;
+                world.Run("click DropButton\nwait 0.2");
+                var coin = NewestCoin().gameObject;
+                // The seventh bumper hit pops it up: 1 x the coin.
+                world.Run(string.Concat(Enumerable.Repeat("hit coin Bumper\n", 7)) + "enter coin LevelHole\nwait 0.5");
+                Assert.True(world.RunUntil(() => player.RunningWin == 1));
+                Assert.Equal(coins - 1, player.Coins);
+                Assert.False(coin.activeSelf);
+                Assert.Equal(1, (int)Reports(world, "game/coin_destroyed").Single()["coin_win_amount"]);
+
+                world.Run("click DropButton\nwait 0.2");
+                Assert.Same(coin, Player.Scenes.NewestCoin());
+                Assert.Equal(0, NewestCoin().WinAmount);
+            }
+        }
+
+        [Fact]
+        public void TheMatchStopsWhenIdleAndTheNextDropRestartsIt()
+        {
+            using (var world = new World())
+            {
+                Play(world);
+                var matches = Location.Instance.MatchManager;
+                var frame = GameObject.Find("frameLamps").GetComponent<LampGroup>();
+                var star = GameObject.Find("starLamps").GetComponent<LampGroup>();
+                // No coin since the start: the match stopped 5 s in, the lights went idle.
+                Assert.True(matches.IsStopped);
+                Assert.NotEqual(0, frame.GetFrame("SetBet_loop").ID);
+
+                world.Run("click DropButton\nwait 0.5");
+                Assert.False(matches.IsStopped);
+                Assert.NotEqual(0, star.GetFrame("Star_Rotate").ID);
+                world.Run("hit coin Bumper\nhit coin Bumper\nwait 4");
+                Assert.False(matches.IsStopped);
+                var bumper = Object.FindObjectOfType<Bumper>();
+                Assert.Equal(2, bumper.Level);
+
+                // Once the coin drains, 5 s of nothing stop the match and reset the board.
+                world.Run("enter coin LevelHole\nwait 4.5");
+                Assert.False(matches.IsStopped);
+                world.Run("wait 1");
+                Assert.True(matches.IsStopped);
+                Assert.Equal(0, bumper.Level);
+                Assert.NotEqual(0, frame.GetFrame("SetBet_loop").ID);
+            }
+        }
+
+        [Fact]
+        public void TheSavedLayoutIsResumedOnTheNextStart()
+        {
+            using (var world = new World())
+            {
+                Play(world);
+                world.Run("click DropButton\nwait 0.2\nhit coin Peg1\nhit coin Peg2\nhit coin Peg2\nhit coin Peg3\nwait 0.5");
+                Assert.True(Active("level_1/layout_2"));
+                Assert.True(world.RunUntil(() => Reports(world, "game/play").Length == 2));
+
+                EngineHost.Reset();
+                Player.Host.Boot();
+                Play(world);
+                Assert.True(Active("level_1/layout_2"));
+                Assert.False(Active("level_1/layout_1"));
+                Assert.True(world.RunUntil(() => Reports(world, "game/play").Length == 3));
+                Assert.Equal("2", (string)Reports(world, "game/play")[2]["layout_id"]);
+            }
+        }
+    }
+}
