@@ -47,14 +47,14 @@ namespace Player
             var level1 = Level(levels.transform, "level_1", "LEVEL 1", "Clear the pegs to move on");
             var first = Layout(level1, "layout_1", true);
             Layout(level1, "layout_2", false);
-            Layout(Level(levels.transform, "level_2", "LEVEL 2", "Light up every peg"), "layout_1", true);
+            Layout(Level(levels.transform, "level_2", "LEVEL 2", "Light up every peg"), "layout_1", false);
 
             BetPanel(boardUI.transform);
             Counters(boardUI.transform);
             Hints(boardUI.transform, levels, first);
         }
 
-        private static SmartAudio Sound(string name) { return new SmartAudio { clip = Clip(name), volume = 1f }; }
+        private static SmartAudio Sound(string name) { return new SmartAudio { clip = Clip(name) }; }
 
         private static SmartAudio[] Sounds(string name, int count)
         {
