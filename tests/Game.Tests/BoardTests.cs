@@ -94,13 +94,16 @@ namespace Game.Tests
                 var coins = player.Coins;
                 world.Run("click DropButton\nwait 0.2");
                 var coin = NewestCoin().gameObject;
-                // The seventh bumper hit pops it up: 1 x the coin.
-                world.Run(string.Concat(Enumerable.Repeat("hit coin Bumper\n", 7)) + "enter coin LevelHole\nwait 0.5");
+                // The seventh bumper hit pops it up: 1 x the coin. A second coin drops before it drains.
+                world.Run(string.Concat(Enumerable.Repeat("hit coin Bumper\n", 7)) + "click DropButton\nwait 0.2");
+                EngineHost.Contact(ContactKind.Enter, coin, World.Find("LevelHole"));
+                world.Run("wait 0.5");
                 Assert.True(world.RunUntil(() => player.RunningWin == 1));
                 Assert.Equal(coins - 1, player.Coins);
                 Assert.False(coin.activeSelf);
                 Assert.Equal(1, (int)Reports(world, "game/coin_destroyed").Single()["coin_win_amount"]);
 
+                // The next drop reuses the pooled object, which is then the newest coin.
                 world.Run("click DropButton\nwait 0.2");
                 Assert.Same(coin, Player.Scenes.NewestCoin());
                 Assert.Equal(0, NewestCoin().WinAmount);
