@@ -69,6 +69,14 @@ namespace Player
             return go;
         }
 
+        /// <summary>A part whose collider uses the named physics material (see Scenes.Material).</summary>
+        private static GameObject Part(string name, string material, Transform parent, float x, float y, params Type[] components)
+        {
+            var go = Part(name, parent, x, y, components);
+            go.GetComponent<Collider2D>().sharedMaterial = Material(material);
+            return go;
+        }
+
         private static T Trigger<T>(GameObject go) where T : Collider2D
         {
             var collider = go.GetComponent<T>();
@@ -156,13 +164,13 @@ namespace Player
             var types = clearable ? new[] { PegType.OneHit, PegType.TwoHits, PegType.OneHit, PegType.Solid } : new[] { PegType.Solid, PegType.Solid, PegType.Solid };
             for (var i = 0; i < types.Length; i++)
             {
-                var peg = Part("Peg" + (i + 1), pegs.transform, -1.5f + i, 2.5f - (i % 2) * 0.5f, typeof(CircleCollider2D), typeof(Rigidbody2D), typeof(Peg));
+                var peg = Part("Peg" + (i + 1), "peg", pegs.transform, -1.5f + i, 2.5f - (i % 2) * 0.5f, typeof(CircleCollider2D), typeof(Rigidbody2D), typeof(Peg));
                 peg.GetComponent<Rigidbody2D>().isKinematic = true;
                 peg.GetComponent<Peg>().m_type = types[i];
                 Obj("Body", peg.transform, typeof(MeshRenderer));
             }
 
-            var bumper = Part("Bumper", layout, 1.5f, 1f, typeof(CircleCollider2D), typeof(Bumper)).GetComponent<Bumper>();
+            var bumper = Part("Bumper", "bumperround", layout, 1.5f, 1f, typeof(CircleCollider2D), typeof(Bumper)).GetComponent<Bumper>();
             bumper.Id = 1;
             Set(bumper, "m_bumpAudio", Sound("bumper_bump"));
             Set(bumper, "m_popupAudio", Sound("bumper_popup"));
@@ -170,7 +178,7 @@ namespace Player
             for (var i = 1; i <= 6; i++) Obj("white_" + i, bumper.transform, typeof(SpriteRenderer));
             Obj("BumperTop", bumper.transform, typeof(Animator));
 
-            var bar = Part("VerticalBar", layout, -1.5f, 0.5f, typeof(BoxCollider2D), typeof(VerticalBar)).GetComponent<VerticalBar>();
+            var bar = Part("VerticalBar", "verticalbar", layout, -1.5f, 0.5f, typeof(BoxCollider2D), typeof(VerticalBar)).GetComponent<VerticalBar>();
             bar.Id = 1;
             Obj("bar_bumper_middle", bar.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
             for (var i = 1; i <= 5; i++) Obj("white_dot" + i, bar.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>().enabled = false;
@@ -178,7 +186,7 @@ namespace Player
             Set(bar, "m_winAudio", Sound("bar_win"));
             Set(bar, "m_winMaterial", new Material(Shader.Find("Standard")) { color = Color.yellow });
 
-            var gates = Part("Gates", layout, 0, 3.5f, typeof(BoxCollider2D), typeof(Animator), typeof(Gates));
+            var gates = Part("Gates", "gates", layout, 0, 3.5f, typeof(BoxCollider2D), typeof(Animator), typeof(Gates));
             Trigger<BoxCollider2D>(gates);
             gates.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController("Gates")
                 .State("Closed", isDefault: true)
@@ -204,12 +212,12 @@ namespace Player
             spring.GetComponent<Spring>().PhysicsName = "bottomspring_push";
             spring.GetComponent<Spring>().IsLeft = true;
 
-            var propeller = Part("Propeller", layout, 0, -1f, typeof(BoxCollider2D), typeof(ObjectRotate), typeof(Propeller));
+            var propeller = Part("Propeller", "propellers", layout, 0, -1f, typeof(BoxCollider2D), typeof(ObjectRotate), typeof(Propeller));
             propeller.GetComponent<ObjectRotate>().RotateSpeed = 180f;
             Set(propeller.GetComponent<Propeller>(), "m_bumpAudio", Sound("propeller_bump"));
             Part("Mover", layout, 0, -2f, typeof(BoxCollider2D), typeof(ObjectMove));
-            Set(Part("Triangle", layout, 2f, -1.5f, typeof(PolygonCollider2D), typeof(Triangle)).GetComponent<Triangle>(), "m_bumpAudio", Sound("triangle_bump"));
-            Set(Part("Star", layout, -0.5f, 1.5f, typeof(CircleCollider2D), typeof(Star)).GetComponent<Star>(), "m_bumpAudio", Sound("star_bump"));
+            Set(Part("Triangle", "triangle", layout, 2f, -1.5f, typeof(PolygonCollider2D), typeof(Triangle)).GetComponent<Triangle>(), "m_bumpAudio", Sound("triangle_bump"));
+            Set(Part("Star", "star", layout, -0.5f, 1.5f, typeof(CircleCollider2D), typeof(Star)).GetComponent<Star>(), "m_bumpAudio", Sound("star_bump"));
             Trigger<BoxCollider2D>(Part("LevelHole", layout, 0, -4.5f, typeof(BoxCollider2D), typeof(LevelHole)));
             return layout;
         }

@@ -32,7 +32,11 @@ namespace Player
 
             // Kept across scenes as children of the platform root, which keeps itself.
             Obj("AppStart", root.transform, typeof(AppStart));
-            Obj("Location", root.transform, typeof(Location));
+            var location = Obj("Location", root.transform, typeof(Location)).GetComponent<Location>();
+            foreach (var name in new[] { "bumperround", "gates", "peg", "propellers", "star", "slot", "triangle", "verticalbar", "walls" })
+            {
+                Set(location, name, Material(name));
+            }
         }
 
         // The platform's other modules, each built in its own file.

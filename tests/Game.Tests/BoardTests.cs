@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -12,8 +11,6 @@ namespace Game.Tests
         /// <summary>Logs in as a guest and waits out the level intro of the Game scene.</summary>
         private static void Play(World world)
         {
-            // Coin counts its coins in play in a static; a new world starts with none.
-            typeof(Coin).GetField("_activeCoinCount", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
             world.Run("wait 1\nclick GuestButton");
             Assert.True(world.RunUntil(() => SceneManager.GetActiveScene().name == "Game"));
             world.Run("wait 6");
@@ -37,6 +34,7 @@ namespace Game.Tests
                 // The match start applied the server's physics: the location's gate push, left and right.
                 Assert.Equal(new Vector2(4, 6), World.Find("SideHoleLeft").GetComponent<SideHole>().impulseDirection);
                 Assert.Equal(new Vector2(-4, 6), World.Find("SideHoleRight").GetComponent<SideHole>().impulseDirection);
+                Assert.Equal(0.5f, World.Find("Peg1").GetComponent<Collider2D>().sharedMaterial.bounciness);
                 var money = User.Instance.MoneyCount;
                 world.Run("click BetUp\nclick DropButton");
                 Assert.Equal(2, NewestCoin().Denomination);

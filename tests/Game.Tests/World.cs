@@ -33,12 +33,14 @@ namespace Game.Tests
 
         /// <summary>
         /// Plain C# singletons of the game keep their instance in a static "instance" field; Unity IAP
-        /// is set up once per run, so a new world starts without the last world's store.
+        /// is set up once per run, so a new world starts without the last world's store; Coin counts
+        /// the coins in play in a static.
         /// </summary>
         private static void ResetLazySingletons()
         {
             Assets.Platform.StoreComponent.Scripts.Purchaser.m_StoreController = null;
             Assets.Platform.StoreComponent.Scripts.Purchaser.m_StoreExtensionProvider = null;
+            typeof(Coin).GetField("_activeCoinCount", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
             foreach (var type in typeof(AppStart).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
             {
                 var f = type.GetField("instance", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);

@@ -237,6 +237,7 @@ namespace UnityEngine
             Invokes.Run();
             Coroutines.Run(false);
             foreach (var hook in frameHooks.ToArray()) hook();
+            RunStarts();
             Each(AllBehaviours(), "LateUpdate");
             Coroutines.Run(true);
             EndOfFrame();
