@@ -155,7 +155,7 @@ public class EndlessBoard : Board {
 
 	private IEnumerator WinEventHappeningWithDelay(float delay, float wonCoinCount, float bet, bool isSlotWinning) {
 		var dialogType = GetDialogTypeByWinningAndBet(wonCoinCount, bet);
-		if (dialogType != EndRoundDialogType.Lose) {
+		if (dialogType != EndRoundDialogType.None) {
 			// Holds back the won-money counter while the dialog is pending.
 			// EndRDM_EndRoundDialogHid pauses nothing itself but releases the counter.
 			user.DelayMoneyWonCounter = true;

@@ -96,6 +96,16 @@ public class VegasReelManager : MonoBehaviour, IBoardElement
         // Only the first configured location is used.
         var locationConfig = gameConfig.Locations.FirstOrDefault();
 
+        icons = new Icon[locationConfig.Icons.Length];
+        for (int i = 0; i < locationConfig.Icons.Length; i++)
+        {
+            var icon = locationConfig.Icons[i];
+
+            // Icons must be built before GetSymbolById can resolve ids; until then it returns
+            // SymbolType.None.
+            icons[i] = new Icon(icon.Id, icon.Name, icon.Image, (float)icon.Payout2, (float)icon.Payout3);
+        }
+
         var reels = locationConfig.Reels;
 
         foreach (var reel in reels)
@@ -106,16 +116,6 @@ public class VegasReelManager : MonoBehaviour, IBoardElement
                 // Speed is scaled by 210, so a configured speed of 2 gives a motor speed of 420.
                 reelModel.ConfigureReelQueue(reel.Icons, 210f * (float)reel.Speed);
             }
-        }
-
-        icons = new Icon[locationConfig.Icons.Length];
-        for (int i = 0; i < locationConfig.Icons.Length; i++)
-        {
-            var icon = locationConfig.Icons[i];
-
-            // Icons must be built before GetSymbolById can resolve ids; until then it returns
-            // SymbolType.None.
-            icons[i] = new Icon(icon.Id, icon.Name, icon.Image, (float)icon.Payout2, (float)icon.Payout3);
         }
     }
 
