@@ -22,6 +22,27 @@ namespace Player
             AddWinMessages(ui);
             AddEndRoundDialogs(ui);
             AddCollectAndBets(ui);
+            AddWinSlotsHint(ui, board.GetComponentInChildren<ReelManager>());
+        }
+
+        /// <summary>The first-time hint "win slots", beside the board's hints, shown at the first symbol picked.</summary>
+        private static void AddWinSlotsHint(Transform ui, ReelManager reels)
+        {
+            var manager = ui.GetComponentInChildren<FTUEManager>(true);
+            var layout = manager.GetComponentInChildren<FTUE>(true).RelatedLevel;
+            var go = Inactive(UI("WinSlotsHint", manager.transform, typeof(Animator)));
+            var text = Label("Text", go.transform);
+            go.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController("WinSlotsHint")
+                .State("Hidden", isDefault: true).Call(0f, g => text.enabled = false)
+                .State("Shown", trigger: "Show").Call(0f, g => text.enabled = true)
+                .State("Hide", trigger: "Hide").Call(0f, g => text.enabled = false);
+            var hint = go.AddComponent<FTUE>();
+            hint.Key = "win_slots";
+            hint.RelatedLevel = layout;
+            Set(hint, "caption", "Drop coins in the holes{0}to pick the symbols");
+            var winSlots = go.AddComponent<FTUE_WinSlots>();
+            Set(winSlots, "showTime", 5f);
+            Set(winSlots, "reelManager", reels);
         }
 
         private static void AddClassicReels(Transform board, SymbolTexture[] textures)
@@ -39,9 +60,9 @@ namespace Player
             Set(sounds, "commonSounds", SlotSound(Obj("CommonSounds", viewers.transform), null));
             Set(sounds, "warnSound", SlotSound(Obj("WarnSound", viewers.transform), "reel_warn"));
             Set(sounds, "bucketWinSound", SlotSound(Obj("BucketWinSound", viewers.transform), "bucket_win"));
-            Set(sounds, "bucketMatch2Sound", SlotAudio("bucket_match2"));
-            Set(sounds, "bucketMatch3Sound", SlotAudio("bucket_match3"));
-            Set(sounds, "bucketRestartSound", SlotAudio("bucket_restart"));
+            Set(sounds, "bucketMatch2Sound", Sound("bucket_match2"));
+            Set(sounds, "bucketMatch3Sound", Sound("bucket_match3"));
+            Set(sounds, "bucketRestartSound", Sound("bucket_restart"));
             SlotWinLines("WinLines", viewers.transform, ReelNames);
             for (var i = 0; i < 3; i++)
             {
@@ -54,8 +75,8 @@ namespace Player
                 var v = viewer.GetComponent<ReelViewer>();
                 Set(v, "reelModel", model.GetComponent<ReelModel>());
                 SlotSound(viewer, null);
-                Set(v, "bucketActivateSound", SlotAudio("bucket_activate"));
-                Set(v, "bucketReactivateSound", SlotAudio("bucket_reactivate"));
+                Set(v, "bucketActivateSound", Sound("bucket_activate"));
+                Set(v, "bucketReactivateSound", Sound("bucket_reactivate"));
                 var timer = UI("Timer", viewer.transform, typeof(Image), typeof(Animator));
                 timer.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController("ReelTimer")
                     .State("Idle", isDefault: true).State("Expand", trigger: "Expand", length: 0.2f, next: "Collapsing")
@@ -76,7 +97,7 @@ namespace Player
             var hole = Obj("VegasHole", slot.transform, typeof(BoxCollider2D), typeof(VegasCoinConsumer));
             hole.GetComponent<BoxCollider2D>().isTrigger = true;
             SlotSound(hole, null);
-            Set(hole.GetComponent<VegasCoinConsumer>(), "consumeSound", SlotAudio("vegas_consume"));
+            Set(hole.GetComponent<VegasCoinConsumer>(), "consumeSound", Sound("vegas_consume"));
             var canvas = SlotCanvas("VegasCanvas", slot.transform);
             var names = ReelNames.Select(n => "Vegas" + n).ToArray();
             Set(manager, "winLineManager", SlotWinLines("VegasWinLines", canvas, names));
@@ -164,8 +185,8 @@ namespace Player
                 Set(dialog, "coinCountParticles", Inactive(UI("CoinCountParticles", go.transform, typeof(ParticleSystem))).GetComponent<RectTransform>());
                 Set(dialog, "voiceover", SlotSound(Obj("Voiceover", go.transform), big ? "voice_big_win" : "voice_win"));
                 Set(dialog, "particles", SlotSound(Obj("ParticlesSound", go.transform), "coins_fly"));
-                Set(dialog, "startSound", SlotAudio("dialog_start"));
-                Set(dialog, "wordSound", SlotAudio("dialog_word"));
+                Set(dialog, "startSound", Sound("dialog_start"));
+                Set(dialog, "wordSound", Sound("dialog_word"));
                 go.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController(type + "Dialog")
                     .State("Show", isDefault: true, length: 4.5f, next: "Shown")
                     .Event(0f, big ? "EmitParticlesHuge" : "EmitParticles").Event(0.5f, "UpdateCoinCountValue").Event(1f, "UnlockSkipDialog")
@@ -176,11 +197,11 @@ namespace Player
 
         private static void AddCollectAndBets(Transform ui)
         {
-            var collect = UI("CollectButton", ui, typeof(Image), typeof(Button), typeof(Animator), typeof(CollectButton));
+            var collect = UI("CollectWinnings", ui, typeof(Image), typeof(Button), typeof(Animator), typeof(CollectButton));
             collect.GetComponent<Button>().interactable = false;
             Label("Text", collect.transform, "COLLECT");
             SlotSound(collect, "collect");
-            collect.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController("CollectButton")
+            collect.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController("CollectWinnings")
                 .State("Idle", isDefault: true, whenFalse: "IsGlowing").State("Glowing", whenTrue: "IsGlowing");
             var sparks = UI("Sparks", collect.transform, typeof(MetallicParticleController));
             UI("Sparkle", sparks.transform, typeof(ParticleSystem));
@@ -233,11 +254,9 @@ namespace Player
         private static ObjectCollideAndSound SlotSound(GameObject go, string clip)
         {
             var sound = go.AddComponent<ObjectCollideAndSound>();
-            if (clip != null) Set(sound, "m_audio", SlotAudio(clip));
+            if (clip != null) Set(sound, "m_audio", Sound(clip));
             return sound;
         }
-
-        private static SmartAudio SlotAudio(string clip) { return new SmartAudio { clip = Clip(clip) }; }
 
         private static Sprite SlotSprite(string name)
         {
