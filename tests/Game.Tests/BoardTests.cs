@@ -1,7 +1,6 @@
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -11,8 +10,7 @@ namespace Game.Tests
         /// <summary>Logs in as a guest and waits out the level intro of the Game scene.</summary>
         private static void Play(World world)
         {
-            world.Run("wait 1\nclick GuestButton");
-            Assert.True(world.RunUntil(() => SceneManager.GetActiveScene().name == "Game"));
+            world.ToGame();
             world.Run("wait 6");
         }
 

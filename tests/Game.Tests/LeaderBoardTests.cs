@@ -1,7 +1,6 @@
 using System.Linq;
 using Assets.Platform.LeaderBoard.Scripts.View;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -11,8 +10,7 @@ namespace Game.Tests
     {
         private static void LogIn(World world)
         {
-            world.Run("wait 1\nclick GuestButton");
-            Assert.True(world.RunUntil(() => SceneManager.GetActiveScene().name == "Game"));
+            world.ToGame();
             world.Run("wait 1");
         }
 

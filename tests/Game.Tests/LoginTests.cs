@@ -2,7 +2,6 @@ using System.Linq;
 using Assets.Platform;
 using Assets.Platform.Loader.Scripts;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -29,8 +28,7 @@ namespace Game.Tests
             string firstPlayer;
             using (var world = new World())
             {
-                world.Run("wait 1\nclick GuestButton");
-                Assert.True(world.RunUntil(() => SceneManager.GetActiveScene().name == "Game"));
+                world.ToGame();
                 world.Run("wait 1");
                 var player = world.Server.State.Players.Single();
                 Assert.Equal((int)player.Coins, User.Instance.MoneyCount);

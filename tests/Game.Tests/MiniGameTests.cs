@@ -1,6 +1,5 @@
 using Assets.Platform.MiniGames.CatchTheLight.Scripts;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -15,8 +14,7 @@ namespace Game.Tests
         {
             using (var world = new World())
             {
-                world.Run("wait 1\nclick GuestButton");
-                Assert.True(world.RunUntil(() => SceneManager.GetActiveScene().name == "Game"));
+                world.ToGame();
                 world.Run("click MiniGameButton\nwait 0.5");
                 long? prize = null;
                 CatchTheLightMain.Instance.Finished += (s, e) => prize = e.Prize;

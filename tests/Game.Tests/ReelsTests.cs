@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -11,8 +10,8 @@ namespace Game.Tests
         private static World LoggedIn(List<MatchWinEventArgs> wins)
         {
             var world = new World();
-            world.Run("wait 1\nclick GuestButton");
-            Assert.True(world.RunUntil(() => SceneManager.GetActiveScene().name == "Game" && Location.Instance.MatchManager.CurrentMatch != null));
+            world.ToGame();
+            Assert.True(world.RunUntil(() => Location.Instance.MatchManager.CurrentMatch != null));
             // The level intro pauses the match for its time.
             world.Run("wait 6");
             Assert.False(Location.Instance.MatchManager.IsPaused);

@@ -4,7 +4,6 @@ using Assets.Platform.Facebook.Scripts;
 using Assets.Platform.WebApi.Core;
 using GameServerStandIn;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -15,8 +14,7 @@ namespace Game.Tests
 
         private static PlayerState ToGame(World world, string button)
         {
-            world.Run("wait 1\nclick " + button);
-            Assert.True(world.RunUntil(() => SceneManager.GetActiveScene().name == "Game"));
+            world.ToGame(button);
             world.Run("wait 1");
             return world.Server.State.ByAccessToken(AuthData.AccessToken);
         }

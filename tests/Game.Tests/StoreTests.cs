@@ -6,7 +6,6 @@ using Assets.Platform.WebApi.Core;
 using Assets.Platform.WebApi.DTO;
 using UnityEngine;
 using UnityEngine.Purchasing;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -18,8 +17,7 @@ namespace Game.Tests
         /// <summary>Logs in as a guest and opens the store from the game's store button.</summary>
         private static void OpenStore(World world)
         {
-            world.Run("wait 1\nclick GuestButton");
-            Assert.True(world.RunUntil(() => SceneManager.GetActiveScene().name == "Game"));
+            world.ToGame();
             world.Run("wait 1\nclick StoreButton");
             Assert.True(world.RunUntil(() => Text("StoreTitle") != ""));
             world.Run("wait 1");

@@ -55,6 +55,13 @@ namespace Game.Tests
 
         public bool RunUntil(Func<bool> condition, float seconds = 10f) { return EngineHost.RunUntil(condition, seconds); }
 
+        /// <summary>Presses a loader button (the guest one unless told) and waits for the Game scene.</summary>
+        public void ToGame(string button = "GuestButton")
+        {
+            Run("wait 1\nclick " + button);
+            Assert.True(RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Game"));
+        }
+
         public static GameObject Find(string name) { return EngineHost.Find(name); }
 
         public void Dispose()
