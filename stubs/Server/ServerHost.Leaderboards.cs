@@ -37,12 +37,7 @@ namespace GameServerStandIn
                     if (held == null || item == null || amount <= 0) return Results.BadRequest("item not held");
                     held["Amount"] = (decimal)held["Amount"] - amount;
                     if ((decimal)held["Amount"] <= 0) player.Inventory.Remove(held);
-                    foreach (var content in item["Content"])
-                    {
-                        decimal balance;
-                        player.Wallet.TryGetValue((string)content["ItemId"], out balance);
-                        player.Wallet[(string)content["ItemId"]] = balance + (decimal)content["Amount"] * amount;
-                    }
+                    player.Credit(item["Content"], amount);
                     Console.WriteLine("[server] " + player.Id + " used " + amount + " " + itemId);
                     return Json(player.Wallet);
                 }

@@ -33,7 +33,7 @@ namespace GameServerStandIn
                         Console.WriteLine("[server] purchase refused: " + productId);
                         return Results.BadRequest();
                     }
-                    CreditStoreItems(player, product["Items"]);
+                    player.Credit(product["Items"]);
                     Console.WriteLine("[server] purchase " + productId + " by " + player.Id + ", coins " + player.Coins);
                     return Json(player.Wallet);
                 }
@@ -57,7 +57,7 @@ namespace GameServerStandIn
                     // Not ready yet (beyond a second of clock slack): nothing is credited, the list is sent again.
                     if (TimeSpan.Parse((string)bonus["Cooldown"]) + TimeSpan.Parse((string)bonus["Timer"]) <= TimeSpan.FromSeconds(1))
                     {
-                        CreditStoreItems(player, bonus["Items"]);
+                        player.Credit(bonus["Items"]);
                         player.BonusCollectedAt[id] = DateTime.UtcNow;
                         Console.WriteLine("[server] bonus " + id + " collected by " + player.Id + ", coins " + player.Coins);
                     }
@@ -81,16 +81,6 @@ namespace GameServerStandIn
                 b["Timer"] = TimeSpan.FromSeconds(Math.Min(seconds, timer.TotalSeconds)).ToString();
             }
             return bonuses;
-        }
-
-        private static void CreditStoreItems(PlayerState player, JToken items)
-        {
-            foreach (var item in items)
-            {
-                decimal have;
-                player.Wallet.TryGetValue((string)item["ItemId"], out have);
-                player.Wallet[(string)item["ItemId"]] = have + (decimal)item["Amount"];
-            }
         }
     }
 }

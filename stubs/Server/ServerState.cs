@@ -32,6 +32,17 @@ namespace GameServerStandIn
             get { decimal c; return Wallet.TryGetValue("coins", out c) ? c : 0; }
             set { Wallet["coins"] = value; }
         }
+
+        /// <summary>Adds each item's Amount, times count, to the wallet.</summary>
+        public void Credit(JToken items, decimal count = 1)
+        {
+            foreach (var item in items)
+            {
+                decimal have;
+                Wallet.TryGetValue((string)item["ItemId"], out have);
+                Wallet[(string)item["ItemId"]] = have + (decimal)item["Amount"] * count;
+            }
+        }
     }
 
     public class ServerState
