@@ -67,6 +67,12 @@ namespace Player
         private static void Screen()
         {
             foreach (var t in EngineHost.ActiveTexts()) Console.WriteLine(t.path + ": " + t.text);
+            // Each active lamp group and its lamps, 1 for a lit one.
+            foreach (var group in UnityEngine.Object.FindObjectsOfType<LampGroup>())
+            {
+                var lit = group.GetComponentsInChildren<Lamp>(true).Select(l => l.GetComponent<SpriteRenderer>().enabled ? '1' : '0');
+                Console.WriteLine("lamps " + group.groupName + " " + group.groupID + ": " + string.Concat(lit));
+            }
             foreach (var popup in Scenes.OpenPopups()) Console.WriteLine("popup open: " + popup);
         }
     }

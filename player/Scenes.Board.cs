@@ -236,17 +236,22 @@ namespace Player
             return hole;
         }
 
-        /// <summary>Lamp groups named as in the server's lighting animation: the frame and the star.</summary>
+        /// <summary>Lamp groups named as in the server's lighting animation: the frame and the star (the reels' slots are added with the reels).</summary>
         private static void Lights(Transform board)
         {
             Obj("LampManager", board, typeof(LampManager));
             var lights = Obj("Lights", board, typeof(BoardLightControl));
-            foreach (var group in new[] { new { name = "frame", lamps = 6 }, new { name = "star", lamps = 4 } })
-            {
-                var lampGroup = Obj(group.name + "Lamps", lights.transform).AddComponent<LampGroup>();
-                lampGroup.groupName = group.name;
-                for (var i = 1; i <= group.lamps; i++) Obj("Lamp" + i, lampGroup.transform, typeof(SpriteRenderer)).AddComponent<Lamp>().Id = i.ToString();
-            }
+            Lamps(lights.transform, "frame", 6);
+            Lamps(lights.transform, "star", 4);
+        }
+
+        /// <summary>A lamp group under the board's lights, its lamps numbered from 1; groups of one name tell their id in the object's name.</summary>
+        private static void Lamps(Transform lights, string name, int lamps, int id = 0)
+        {
+            var lampGroup = Obj(name + "Lamps" + (id != 0 ? id.ToString() : ""), lights).AddComponent<LampGroup>();
+            lampGroup.groupName = name;
+            lampGroup.groupID = id;
+            for (var i = 1; i <= lamps; i++) Obj("Lamp" + i, lampGroup.transform, typeof(SpriteRenderer)).AddComponent<Lamp>().Id = i.ToString();
         }
 
         /// <summary>The first-time hints of the first layout: drop coins, then clear pegs.</summary>
@@ -264,12 +269,21 @@ namespace Player
         private static FTUE Hint(Transform parent, string name, string key, string caption, Transform layout)
         {
             var go = Inactive(UI(name, parent, typeof(Animator)));
-            Label("Text", go.transform);
+            HintAnimation(go, Label("Text", go.transform));
             var hint = go.AddComponent<FTUE>();
             hint.Key = key;
             hint.RelatedLevel = layout;
             Set(hint, "caption", caption);
             return hint;
+        }
+
+        /// <summary>A hint's animation: its text hidden until FTUE shows it, and hidden again when it hides it.</summary>
+        private static void HintAnimation(GameObject go, Text text)
+        {
+            go.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController(go.name)
+                .State("Hidden", isDefault: true).Call(0f, g => text.enabled = false)
+                .State("Shown", trigger: "Show").Call(0f, g => text.enabled = true)
+                .State("Hide", trigger: "Hide").Call(0f, g => text.enabled = false);
         }
     }
 }

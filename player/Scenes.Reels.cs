@@ -31,11 +31,7 @@ namespace Player
             var manager = ui.GetComponentInChildren<FTUEManager>(true);
             var layout = manager.GetComponentInChildren<FTUE>(true).RelatedLevel;
             var go = Inactive(UI("WinSlotsHint", manager.transform, typeof(Animator)));
-            var text = Label("Text", go.transform);
-            go.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController("WinSlotsHint")
-                .State("Hidden", isDefault: true).Call(0f, g => text.enabled = false)
-                .State("Shown", trigger: "Show").Call(0f, g => text.enabled = true)
-                .State("Hide", trigger: "Hide").Call(0f, g => text.enabled = false);
+            HintAnimation(go, Label("Text", go.transform));
             var hint = go.AddComponent<FTUE>();
             hint.Key = "win_slots";
             hint.RelatedLevel = layout;
@@ -71,6 +67,7 @@ namespace Player
                 model.GetComponent<ReelModel>().Id = i + 1;
                 var hole = Obj("ReelHole" + (i + 1), model.transform, typeof(BoxCollider2D), typeof(ReelHole));
                 hole.GetComponent<BoxCollider2D>().isTrigger = true;
+                Lamps(board.GetComponentInChildren<BoardLightControl>().transform, "slots", 3, model.GetComponent<ReelModel>().Id);
                 var viewer = ReelViewerObject<ReelViewer>("Viewer" + (i + 1), viewers.transform, i);
                 var v = viewer.GetComponent<ReelViewer>();
                 Set(v, "reelModel", model.GetComponent<ReelModel>());

@@ -16,8 +16,6 @@ public class MoneyWonCountLabel : MonoBehaviour
 
     private int newMoneyWonCountValue;
 
-    private bool initialized;
-
     private Animator animator;
 
     private void Awake()
@@ -26,11 +24,6 @@ public class MoneyWonCountLabel : MonoBehaviour
         textLbl = GetComponent<Text>();
         textLbl.text = Utils.IntToStrWithSeparator(user.MoneyWonCount);
         animator = GetComponentInParent<Animator>();
-    }
-
-    private void Start()
-    {
-        initialized = false;
     }
 
     private void OnEnable()
@@ -66,8 +59,7 @@ public class MoneyWonCountLabel : MonoBehaviour
     }
 
     /// <summary>
-    /// This waits a frame so DelayMoneyWonCounter set in the same frame takes effect. After the
-    /// first run, this path never updates the label again.
+    /// This waits a frame so DelayMoneyWonCounter set in the same frame takes effect.
     /// </summary>
     private IEnumerator ContinueLabelUpdateProcedure()
     {
@@ -75,11 +67,7 @@ public class MoneyWonCountLabel : MonoBehaviour
 
         if (!user.DelayMoneyWonCounter)
         {
-            if (!initialized)
-            {
-                initialized = true;
-                SetIntValue(newMoneyWonCountValue, 0.5f);
-            }
+            SetIntValue(newMoneyWonCountValue, 0.5f);
         }
     }
 

@@ -226,6 +226,8 @@ public class VegasReelManager : MonoBehaviour, IBoardElement
             winLineManager.ShowLine(mainReelName, winDuration);
 
             collideAndSound.PlayAudio();
+            // The held coin carries the bet of the whole spin, as ReelManager's activation coin does.
+            currCoin.Bet = betSize;
             // Payout is bet times multiplier; for example a bet of 3 with Payout3 of 10 gives 30.
             location.TriggerEvent("slot/win", winning.matchCount, -1, betSize * winning.multiplier, currCoin, this);
         }

@@ -1,6 +1,7 @@
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -20,6 +21,8 @@ namespace Game.Tests
         }
 
         private static Coin NewestCoin() { return Player.Scenes.NewestCoin().GetComponent<Coin>(); }
+
+        private static bool HintShown(string hint) { return EngineHost.ActiveTexts().Any(t => t.path.EndsWith("Hints/" + hint + "/Text")); }
 
         private static bool Active(string path) { return GameObject.FindWithTag("Board").transform.Find("Levels/" + path).gameObject.activeSelf; }
 
@@ -43,9 +46,6 @@ namespace Game.Tests
                 world.Run(string.Concat(Enumerable.Repeat("wait 0.1\nclick DropButton\n", 6)) + "wait 1");
                 Assert.Equal(money - 12, User.Instance.MoneyCount);
                 Assert.Equal(6, Object.FindObjectsOfType<Coin>().Length);
-                // The drop hint goes after the third drop, for good.
-                Assert.Null(World.Find("DropCoinsHint"));
-                Assert.Contains("drop_coins", PlayerPrefs.GetString("Shown FTUEs"));
             }
         }
 
@@ -154,6 +154,105 @@ namespace Game.Tests
                 Assert.False(Active("level_1/layout_1"));
                 Assert.True(world.RunUntil(() => Reports(world, "game/play").Length == 3));
                 Assert.Equal("2", (string)Reports(world, "game/play")[2]["layout_id"]);
+            }
+        }
+
+        [Fact]
+        public void TheHintsShowInTurnAndAreRememberedOnTheNextStart()
+        {
+            using (var world = new World())
+            {
+                Play(world);
+                Assert.True(HintShown("DropCoinsHint"));
+                Assert.False(HintShown("ClearPegsHint"));
+                // The third drop hides the drop hint for good, and the clear-pegs hint follows it.
+                world.Run("click DropButton\nwait 0.1\nclick DropButton\nwait 0.1\nclick DropButton\nwait 1.2");
+                Assert.Null(World.Find("DropCoinsHint"));
+                Assert.True(HintShown("ClearPegsHint"));
+
+                EngineHost.Reset();
+                Player.Host.Boot();
+                Play(world);
+                Assert.Null(World.Find("DropCoinsHint"));
+                Assert.True(HintShown("ClearPegsHint"));
+            }
+        }
+
+        [Fact]
+        public void BoardEventsPlayTheirLightsOnTheirGroups()
+        {
+            using (var world = new World())
+            {
+                Play(world);
+                var frame = World.Find("frameLamps").GetComponent<LampGroup>();
+                var slots = Enumerable.Range(1, 3).Select(i => World.Find("slotsLamps" + i).GetComponent<LampGroup>()).ToArray();
+                // Idle, the slot arrows are dark; the match start spins them all.
+                Assert.All(slots, s => Assert.NotEqual(0, s.GetFrame("SlotArrowsReelInactive").ID));
+                world.Run("click DropButton\nwait 0.2\nenter coin SideHoleLeft\nwait 1");
+                Assert.All(slots, s => Assert.NotEqual(0, s.GetFrame("SlotArrowsReelSpinning").ID));
+                Assert.NotEqual(0, frame.GetFrame("DisableLight_cw_1").ID);
+
+                // A picked symbol lights its own reel's arrows only.
+                var reel = World.Find("Reel2").GetComponent<ReelModel>();
+                world.Run("click DropButton");
+                Assert.True(world.RunUntil(() => reel.CurrentSymbol != SymbolType.None, 20));
+                world.Run("enter coin ReelHole2");
+                Assert.NotEqual(0, slots[1].GetFrame("SlotArrowsReelActive").ID);
+                Assert.NotEqual(0, slots[0].GetFrame("SlotArrowsReelSpinning").ID);
+            }
+        }
+
+        [Fact]
+        public void TheGyroTiltsTheBoardWithinItsLimitsAndATouchLevelsIt()
+        {
+            using (var world = new World())
+            {
+                Play(world);
+                var board = GameObject.FindWithTag("Board").transform;
+                // Under 10 degrees a second is noise.
+                world.Run("gyro 0.1 0.1 0\nwait 1");
+                Assert.Equal(Vector3.zero, board.eulerAngles);
+                world.Run("gyro 2 -2 0\nwait 10");
+                Assert.Equal(5f, board.eulerAngles.x, 3);
+                Assert.Equal(355f, board.eulerAngles.y, 3);
+                world.Run("gyro 0 0 0\nclick Won\nwait 0.1");
+                Assert.Equal(Vector3.zero, board.eulerAngles);
+            }
+        }
+
+        [Fact]
+        public void TheBetPanelStepsThroughTheLocationsBetsAndStopsAtBothEnds()
+        {
+            using (var world = new World())
+            {
+                Play(world);
+                var size = World.Find("BetPanel/BetSize").GetComponent<Text>();
+                world.Run("click BetDown");
+                Assert.Equal("1", size.text);
+                foreach (var bet in new[] { 2, 5, 10, 10 })
+                {
+                    world.Run("click BetUp");
+                    Assert.Equal(bet.ToString(), size.text);
+                    Assert.Equal(bet, Location.Instance.MatchManager.BetSize);
+                }
+                world.Run("click BetDown");
+                Assert.Equal(5, Location.Instance.MatchManager.BetSize);
+            }
+        }
+
+        [Fact]
+        public void TheWonCounterFollowsEveryWin()
+        {
+            using (var world = new World())
+            {
+                Play(world);
+                var won = World.Find("Won/Value").GetComponent<Text>();
+                // The seventh bumper hit pays 1 x the coin, a win that opens no dialog; the idle stop resets the bumper.
+                foreach (var total in new[] { "1", "2" })
+                {
+                    world.Run("click DropButton\nwait 0.2\n" + string.Concat(Enumerable.Repeat("hit coin Bumper\n", 7)) + "enter coin LevelHole\nwait 6");
+                    Assert.Equal(total, won.text);
+                }
             }
         }
     }

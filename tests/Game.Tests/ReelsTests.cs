@@ -117,6 +117,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AVegasWinIsJudgedAgainstTheBetOfTheWholeSpin()
+        {
+            var wins = new List<MatchWinEventArgs>();
+            using (var world = LoggedIn(wins))
+            {
+                // Three coins of 1 spin the slot, until a spin wins.
+                for (var spin = 0; spin < 40 && wins.Count == 0; spin++)
+                    world.Run(string.Concat(Enumerable.Repeat("click DropButton\nenter coin VegasHole\n", 3)) + "wait 2.5");
+                Assert.Equal(3, wins.Single().bet);
+            }
+        }
+
+        [Fact]
         public void CollectCreditsTheRunningWinToTheWallet()
         {
             var wins = new List<MatchWinEventArgs>();

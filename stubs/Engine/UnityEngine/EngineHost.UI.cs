@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: the host's UI input. A press plays the touch input module's part (one
 // touch at the screen point: enter, pointer down, up, click, exit, delivered like ExecuteEvents does);
-// Slide sets a slider as a drag would; ActiveTexts lists what the screen shows.
+// Slide sets a slider as a drag would; ActiveTexts lists the texts the screen shows (UI Text and TextMesh).
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.EventSystems;
@@ -96,7 +96,7 @@ namespace UnityEngine
             return true;
         }
 
-        /// <summary>Every active and enabled UI Text as (path, text), in hierarchy order.</summary>
+        /// <summary>Every active and enabled UI Text, and every active TextMesh, as (path, text), in hierarchy order.</summary>
         public static (string path, string text)[] ActiveTexts()
         {
             var list = new List<(string path, string text)>();
@@ -108,6 +108,7 @@ namespace UnityEngine
                     {
                         if (t.isActiveAndEnabled) list.Add((PathOf(g), t.text));
                     }
+                    foreach (var t in g.GetComponents<TextMesh>()) list.Add((PathOf(g), t.text));
                 }
             }
             return list.ToArray();
