@@ -60,6 +60,7 @@ namespace Player
             Set(sounds, "bucketMatch3Sound", Sound("bucket_match3"));
             Set(sounds, "bucketRestartSound", Sound("bucket_restart"));
             SlotWinLines("WinLines", viewers.transform, ReelNames);
+            var lights = board.GetComponentInChildren<BoardLightControl>().transform;
             for (var i = 0; i < 3; i++)
             {
                 var model = Obj(ReelNames[i], reel.transform, typeof(ReelModel));
@@ -67,7 +68,7 @@ namespace Player
                 model.GetComponent<ReelModel>().Id = i + 1;
                 var hole = Obj("ReelHole" + (i + 1), model.transform, typeof(BoxCollider2D), typeof(ReelHole));
                 hole.GetComponent<BoxCollider2D>().isTrigger = true;
-                Lamps(board.GetComponentInChildren<BoardLightControl>().transform, "slots", 3, model.GetComponent<ReelModel>().Id);
+                Lamps(lights, "slots", 3, model.GetComponent<ReelModel>().Id);
                 var viewer = ReelViewerObject<ReelViewer>("Viewer" + (i + 1), viewers.transform, i);
                 var v = viewer.GetComponent<ReelViewer>();
                 Set(v, "reelModel", model.GetComponent<ReelModel>());
