@@ -15,6 +15,7 @@ public class FTUE_WinSlots : MonoBehaviour
     private EndRoundDialogManager dialogManager;
     private bool wasShown;
     private Coroutine showCoroutine;
+    private Reel reel;
 
     private void Awake()
     {
@@ -32,7 +33,8 @@ public class FTUE_WinSlots : MonoBehaviour
         dialogManager.EndRoundDialogShowed += DialogManager_EndRoundDialogShowed;
         // Subscribes to the reels of the current reel set only; reels swapped in later are not
         // followed.
-        foreach (var reelModel in reelManager.CurrReel.ReelModels)
+        reel = reelManager.CurrReel;
+        foreach (var reelModel in reel.ReelModels)
         {
             reelModel.SymbolPicked += Reel_SymbolPicked;
         }
@@ -41,7 +43,7 @@ public class FTUE_WinSlots : MonoBehaviour
     private void OnDisable()
     {
         dialogManager.EndRoundDialogShowed -= DialogManager_EndRoundDialogShowed;
-        foreach (var reelModel in reelManager.CurrReel.ReelModels)
+        foreach (var reelModel in reel.ReelModels)
         {
             reelModel.SymbolPicked -= Reel_SymbolPicked;
         }

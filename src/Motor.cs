@@ -78,6 +78,11 @@ public class Motor : MonoBehaviour
 
     public void Reset()
     {
+        // An easing still running would turn the dial back to the symbol it was going to.
+        if (currCoroutine != null)
+        {
+            StopCoroutine(currCoroutine);
+        }
         isAutoRotate = true;
     }
 }

@@ -212,8 +212,7 @@ public class ReelManager : MonoBehaviour, IBoardElement
         if (currReel != activateReel)
         {
             currReel = activateReel;
-            // Subscription waits until the end of the frame; a DeactivateReel in the same frame
-            // sets currReel to null before the coroutine reads it.
+            // Subscription waits until the end of the frame and takes the reel current then.
             StartCoroutine(SubscribeCoroutine());
         }
     }
@@ -225,8 +224,17 @@ public class ReelManager : MonoBehaviour, IBoardElement
     IEnumerator SubscribeCoroutine()
     {
         yield return new WaitForEndOfFrame();
+        // A reel deactivated in the same frame is not subscribed, and removing first keeps one
+        // subscription when several activations of the frame end here.
+        if (currReel == null)
+        {
+            yield break;
+        }
         foreach (var reelModel in currReel.ReelModels)
         {
+            reelModel.SymbolPicked -= Reel_SymbolPickChanged;
+            reelModel.SymbolPutBack -= Reel_SymbolPickChanged;
+            reelModel.SelectedSymbolEndWin -= Reel_SelectedSymbolEndWin;
             reelModel.SymbolPicked += Reel_SymbolPickChanged;
             reelModel.SymbolPutBack += Reel_SymbolPickChanged;
             reelModel.SelectedSymbolEndWin += Reel_SelectedSymbolEndWin;

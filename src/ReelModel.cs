@@ -200,8 +200,9 @@ public class ReelModel : MonoBehaviour, IBoardDynamicElement
     private void OnSymbolSelect(SymbolType symbol)
     {
         // Searching from index 1 skips the head; reaching the third slot or later rotates one
-        // symbol out and one in. A symbol not found after the head leaves the queue unchanged.
-        var index = symbolQueue.ToList().IndexOf(symbol, 1);
+        // symbol out and one in. A symbol not found after the head, or an empty queue, leaves the
+        // queue unchanged.
+        var index = symbolQueue.ToList().IndexOf(symbol, Mathf.Min(1, symbolQueue.Count));
         if (index >= 2)
         {
             RemoveFirstSymbol();

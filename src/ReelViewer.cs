@@ -277,17 +277,19 @@ public class ReelViewer : MonoBehaviour
     {
         animator.SetTrigger("Highlight");
 
-        // The check is only for above zero, so a timer between 0 and 0.2 gives a zero or negative
-        // divisor here. timerAnimator is used without a null check, unlike the other handlers.
+        // As on a pick, the collapse speed is set only while more than 0.2 seconds are left.
         if (reelModel.CurrDisplayTimer > 0)
         {
-            timerAnimator.SetFloat("CollapseTime", 1f / (reelModel.CurrDisplayTimer - 0.2f));
+            if (timerAnimator && reelModel.CurrDisplayTimer > 0.2f)
+            {
+                timerAnimator.SetFloat("CollapseTime", 1f / (reelModel.CurrDisplayTimer - 0.2f));
+            }
             if (symbolAnimator)
             {
                 symbolAnimator.SetTrigger("Selected");
             }
         }
-        else
+        else if (timerAnimator)
         {
             timerAnimator.SetTrigger("Collapse");
             timerAnimator.ResetTrigger("Expand");

@@ -70,21 +70,19 @@ public class ReelsViewer : MonoBehaviour
     private void R_SelectedSymbolStartWarn(object sender, System.EventArgs e)
     {
 
-        // Events from other reels within timeEps of the last one are ignored, so the count rises
-        // once for each such group.
+        // Every reel's start raises the count, as its end lowers it; events from other reels within
+        // timeEps of the last one start no further sound loop.
+        isWarningModeCount++;
         if (warnTime < Time.time - timeEps)
         {
             warnTime = Time.time;
-            isWarningModeCount++;
             StartCoroutine(PlayWarnSounds());
         }
     }
 
     private void R_SelectedSymbolEndWarn(object sender, System.EventArgs e)
     {
-        // Lowered on every end event, but raised only on start events that pass the time check, so
-        // several reels warning together can push the count below zero. The loop then stops until
-        // it is above zero again.
+        // Lowered on every end event, so the loop stops when no reel is warning.
         isWarningModeCount--;
     }
 

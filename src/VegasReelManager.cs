@@ -304,7 +304,9 @@ public class VegasReelManager : MonoBehaviour, IBoardElement
 
         if (icon == null)
         {
+            // A symbol with no configured icon pays nothing, as in ReelManager.
             Debug.LogWarning("Issue>> Can't find Icon '" + symbol + "'");
+            return 0;
         }
 
         if (countInARow == 2)

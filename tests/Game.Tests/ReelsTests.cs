@@ -66,6 +66,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APairWinEndsAndLaterWarningsSound()
+        {
+            var warns = 0;
+            System.Action<AudioSource, AudioClip, float> played = (s, clip, volume) => { if (clip.name == "reel_warn") warns++; };
+            using (var world = LoggedIn(new List<MatchWinEventArgs>()))
+            {
+                // The first reel's viewer has no timer animator, which its handlers allow.
+                typeof(ReelViewer).GetField("timerAnimator", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .SetValue(World.Find("Viewer1").GetComponent<ReelViewer>(), null);
+                Pick(world, 1, SymbolType.Cherry);
+                Pick(world, 2, SymbolType.Cherry);
+                CloseDialog(world, "small_win");
+                // The pair's reels warn together and then go back to no pick.
+                Assert.True(world.RunUntil(() => !Model(1).IsActive && !Model(2).IsActive, 20));
+                AudioSource.Played += played;
+                try
+                {
+                    world.Run("click DropButton\nenter coin ReelHole3\nwait 8");
+                }
+                finally { AudioSource.Played -= played; }
+                Assert.True(Model(3).IsActive);
+                Assert.NotEqual(0, warns);
+            }
+        }
+
+        [Fact]
         public void BonusCompletesALine()
         {
             var wins = new List<MatchWinEventArgs>();
