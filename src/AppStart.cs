@@ -173,6 +173,8 @@ public class AppStart : MonoBehaviour, ILoginService
                         user.MoneyCount = (int)profile.Wallet.GetWalletValue(Currencies.CoinsId);
                         Debug.Log("User name:" + profile.UserName);
                         leaderboard.Init("coins");
+                        // Removed first, so that another login does not add the handler again.
+                        leaderboard.PrizeUsed -= Leaderboard_PrizeUsed;
                         leaderboard.PrizeUsed += Leaderboard_PrizeUsed;
 
                     });

@@ -1,4 +1,5 @@
 using System.Linq;
+using Assets.Platform;
 using Assets.Platform.Common;
 using Assets.Platform.WebApi;
 using UnityEngine;
@@ -37,6 +38,21 @@ namespace Game.Tests
                 Assert.NotNull(second);
                 Assert.False(ConnectionManager.Instance.IsHttpErrors);
                 Assert.False(notice.activeInHierarchy);
+            }
+        }
+
+        [Fact]
+        public void APlatformWithoutTheNoConnectionModuleStillFinishesItsInit()
+        {
+            using (var world = new World())
+            {
+                var platform = PlatformMain.Instance;
+                Player.Scenes.Set(platform, "prefabNoConnectionHolder", null);
+                var initialized = false;
+                platform.PlanformInitialized += (s, e) => initialized = true;
+                world.Run("wait 1");
+                Assert.True(initialized);
+                Assert.Empty(EngineHost.FindAll("NoConnectionNotice"));
             }
         }
 

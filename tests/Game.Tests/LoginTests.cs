@@ -1,6 +1,9 @@
+using System.IO;
 using System.Linq;
 using Assets.Platform;
 using Assets.Platform.Loader.Scripts;
+using GameServerStandIn;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -19,6 +22,35 @@ namespace Game.Tests
                 var texts = EngineHost.ActiveTexts().Select(t => t.text).ToList();
                 Assert.Contains("PLAY AS GUEST", texts);
                 Assert.Contains("PLAY WITH FACEBOOK", texts);
+            }
+        }
+
+        [Fact]
+        public void AWholeNumberInTheServersPhysicsFeaturesReachesTheBoard()
+        {
+            // The server's data with the location's gravity written as a whole number.
+            var data = Path.Combine(Path.GetTempPath(), "data-" + System.Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(data);
+            foreach (var file in Directory.GetFiles(Path.Combine(System.AppContext.BaseDirectory, "data"))) File.Copy(file, Path.Combine(data, Path.GetFileName(file)));
+            var features = JObject.Parse(File.ReadAllText(Path.Combine(data, "features.json")));
+            features["physics_classic"]["gravity"] = -7;
+            File.WriteAllText(Path.Combine(data, "features.json"), features.ToString());
+            using (var world = new World(boot: false))
+            {
+                world.Server.Stop();
+                var server = ServerHost.Start(Player.Host.ServerLink(), data);
+                try
+                {
+                    Player.Host.Boot();
+                    world.ToGame();
+                    world.Run("wait 1");
+                    Assert.Equal(-7f, Physics2D.gravity.y);
+                }
+                finally
+                {
+                    server.Stop();
+                    Directory.Delete(data, true);
+                }
             }
         }
 

@@ -1,3 +1,4 @@
+using Assets.Platform;
 using Assets.Platform.MiniGames.CatchTheLight.Scripts;
 using UnityEngine;
 using UnityEngine.UI;
@@ -15,7 +16,11 @@ namespace Game.Tests
             using (var world = new World())
             {
                 world.ToGame();
-                world.Run("click MiniGameButton\nwait 0.5");
+                // A win shown before leaves nothing of itself on the loss popup below.
+                Object.FindObjectOfType<PlatformMain>().ShowMiniGameWinLosePopup(5000, () => { });
+                world.Run("wait 0.5");
+                Assert.Equal("5,000", Text("MiniGamesWinLosePopup/Prize"));
+                world.Run("click WinLoseButton\nwait 0.5\nclick MiniGameButton\nwait 0.5");
                 long? prize = null;
                 CatchTheLightMain.Instance.Finished += (s, e) => prize = e.Prize;
 
@@ -27,6 +32,9 @@ namespace Game.Tests
                 world.Run("click StopButton\nclick StopButton\nclick StopButton\nclick StopButton\nwait 0.5");
                 Assert.Equal("0", Text("CatchTheLight/Rounds"));
                 Assert.Equal("BETTER LUCK", Text("MiniGamesWinLosePopup/Header"));
+                Assert.Null(World.Find("MiniGamesWinLosePopup/Prize"));
+                Assert.Null(World.Find("MiniGamesWinLosePopup/WinBg"));
+                Assert.Equal(TextAnchor.UpperLeft, World.Find("MiniGamesWinLosePopup/Body").GetComponent<Text>().alignment);
                 Assert.Null(prize);
 
                 world.Run("click WinLoseButton\nwait 0.5");

@@ -1,6 +1,14 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using Assets.Platform;
 using Assets.Platform.Facebook.Scripts;
+using Assets.Platform.Facebook.Scripts.View;
+using Assets.Platform.InGameSettings.Scripts;
+using Assets.Platform.InGameSettings.Scripts.View;
+using Assets.Platform.LeaderBoard.Scripts;
+using Assets.Platform.LeaderBoard.Scripts.View;
+using Assets.Platform.SimpleSound.Scripts;
 using Assets.Platform.WebApi.Core;
 using GameServerStandIn;
 using UnityEngine;
@@ -126,6 +134,66 @@ namespace Game.Tests
                 Assert.True(world.RunUntil(() => player.FacebookSession && !Active("Platform/DimLayer")));
                 Assert.False(Active("Platform/FaceBookHolder(Clone)/ConnectToFBPopup"));
                 Assert.Single(world.Server.State.Players);
+            }
+        }
+
+        [Fact]
+        public void ConnectPopupLeftUnsetInTheHolderIsItsFirstChildAndCloses()
+        {
+            using (var world = new World())
+            {
+                var prefab = (GameObject)typeof(PlatformMain).GetField("prefabFaceBook", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(PlatformMain.Instance);
+                Player.Scenes.Set(prefab.GetComponent<FaceBookHolder>(), "connectToFbPopup", null);
+                ToGame(world, "GuestButton");
+                FaceBook.Instance.ShowConnectToFaceBookPopup();
+                Assert.True(Active("Platform/FaceBookHolder(Clone)/ConnectToFBPopup"));
+
+                world.Run("click ConnectToFBPopup/CloseButton\nwait 1");
+                Assert.False(Active("Platform/FaceBookHolder(Clone)/ConnectToFBPopup"));
+                Assert.False(Active("Platform/DimLayer"));
+            }
+        }
+
+        [Fact]
+        public void PopupHoldersDestroyedWithTheirSceneNoLongerAnswerTheSingletons()
+        {
+            using (var world = new World())
+            {
+                ToGame(world, "GuestButton");
+                world.Run("click WinLostCloseButton\nwait 1");
+                Assert.False(Active("Platform/DimLayer"));
+                Object.Destroy(Object.FindObjectOfType<InGameSettingsHolder>().gameObject);
+                Object.Destroy(Object.FindObjectOfType<FaceBookHolder>().gameObject);
+                Object.Destroy(Object.FindObjectOfType<LeaderBoardHolder>().gameObject);
+                world.Run("wait 0.1");
+
+                // Asked to show their popups (the leaderboard's win popup comes with a refresh), no
+                // destroyed holder raises the dim layer.
+                InGameSettings.Instance.ShowInGameSettingsPopup();
+                FaceBook.Instance.ShowConnectToFaceBookPopup();
+                LeaderBoard.Instance.UpdateFromServer();
+                world.Run("wait 1");
+                Assert.False(Active("Platform/DimLayer"));
+            }
+        }
+
+        [Fact]
+        public void ASoundPlayedRightAfterTheSoundHelperIsMadeIsHeard()
+        {
+            using (var world = new World(boot: false))
+            {
+                var heard = new List<string>();
+                System.Action<AudioSource, AudioClip, float> played = (s, clip, volume) => heard.Add(clip.name);
+                AudioSource.Played += played;
+                try
+                {
+                    // Made by its first user, before any frame has run its Start.
+                    var helper = SimpleSoundHelper.Instance;
+                    Player.Scenes.Set(helper, "buttonTap", Player.Scenes.Clip("button_tap"));
+                    helper.PlayButtonTap();
+                }
+                finally { AudioSource.Played -= played; }
+                Assert.Equal(new[] { "button_tap" }, heard);
             }
         }
     }

@@ -1,5 +1,6 @@
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using Assets.Platform.StoreComponent.Scripts;
 using Assets.Platform.WebApi;
 using Assets.Platform.WebApi.Core;
@@ -54,6 +55,19 @@ namespace Game.Tests
                 world.Run("click StoreCloseButton\nwait 1");
                 Assert.Null(World.Find("Store"));
                 Assert.Contains(world.Server.State.Reports, r => r.Key == "store/closed");
+            }
+        }
+
+        [Fact]
+        public void ABalanceLabelScriptDeclaredInANamespaceReplacesTheStoresLabel()
+        {
+            using (var world = new World())
+            {
+                var prefab = (GameObject)typeof(Assets.Platform.PlatformMain).GetField("prefabStore", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Assets.Platform.PlatformMain.Instance);
+                Player.Scenes.Set(prefab.GetComponent<StoreHolder>(), "moneyCountScript", new TextAsset { name = typeof(Labels.NamespacedMoneyCountLabel).Name });
+                OpenStore(world);
+                Assert.NotNull(Object.FindObjectOfType<Labels.NamespacedMoneyCountLabel>());
+                Assert.Equal(((int)world.Server.State.Players.Single().Coins).ToString("N0", Us), Text("Store/StoreMoneyCount"));
             }
         }
 
@@ -122,6 +136,14 @@ namespace Game.Tests
                 world.Run("wait 1");
                 Assert.Equal(coins + amount, player.Coins);
             }
+        }
+    }
+
+    namespace Labels
+    {
+        /// <summary>The game's balance label for the store, as a script declared in a namespace.</summary>
+        public class NamespacedMoneyCountLabel : StorePelviRenMoneyCountLabel
+        {
         }
     }
 }

@@ -289,15 +289,17 @@ namespace Assets.Platform
 				this.noConnectionHolder = noConnectionHolder.GetComponent<NoConnectionHolder>();
 			}
 
-			// This line needs a NoConnectionHolder somewhere under this object. With no prefab and
-			// no child holder it throws.
+			// With no prefab and no child holder the module is off, and there is nothing to move.
 			if (this.noConnectionHolder == null)
 			{
 				this.noConnectionHolder = transform.GetComponentInChildren<NoConnectionHolder>();
 			}
 			// Moving the holder to the last sibling draws the offline notice above every module
 			// created before it.
-			this.noConnectionHolder.transform.SetAsLastSibling();
+			if (this.noConnectionHolder != null)
+			{
+				this.noConnectionHolder.transform.SetAsLastSibling();
+			}
 
 			Debug.Log("PlatformMain: Plugin initialization completed".ToColorGreen());
 			// Subscribers must attach before Init runs, because the event fires only once.

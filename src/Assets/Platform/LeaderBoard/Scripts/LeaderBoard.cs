@@ -181,7 +181,8 @@ namespace Assets.Platform.LeaderBoard.Scripts
                 var userScore = this.DefaultLeaderBoard.UserScore;
                 var scores = this.DefaultLeaderBoard.Scores;
 
-                if (userScore.Position < scores.Count)
+                // Position 0 is a player not ranked yet, who has no row to compare.
+                if (userScore.Position > 0 && userScore.Position <= scores.Count)
                 {
                     var userPositionInScores = scores[(int)userScore.Position - 1];
 

@@ -23,13 +23,14 @@ namespace Assets.Platform.SimpleSound.Scripts
 
         void Awake()
         {
+            // Set in Awake, so a Play call made by another component's Awake or Start, or right
+            // after Instance made this helper, finds it. RequireComponent keeps this lookup from
+            // coming back empty.
+            audioSource = GetComponent<AudioSource>();
         }
 
         void Start()
         {
-            // Set in Start, so a Play call made before Start runs meets a null audioSource.
-            // RequireComponent keeps this lookup from coming back empty.
-            audioSource = GetComponent<AudioSource>();
         }
 
         public void PlayButtonTap(float customVolume = 1f)

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 namespace Assets.Platform.StoreComponent.Scripts
@@ -24,9 +25,10 @@ namespace Assets.Platform.StoreComponent.Scripts
                 Debug.Log("Destroy old StoreMoneyCountLabel in " + storeMoneyCountLabel.name + " and add new one " + moneyCountScript.name);
                 Destroy(moneyCountLabel);
 
-                // Type.GetType resolves the bare name, so the class must share the asset's name
-                // and be findable from this assembly.
-                System.Type type = System.Type.GetType(moneyCountScript.name);
+                // The asset's name is the class name without its namespace, so the class is
+                // looked up by that name among the loaded scripts.
+                System.Type type = System.AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes())
+                    .FirstOrDefault(t => t.Name == moneyCountScript.name && t.IsSubclassOf(typeof(MonoBehaviour)));
                 storeMoneyCountLabel.AddComponent(type);
             }
         }

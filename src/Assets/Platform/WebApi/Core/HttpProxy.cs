@@ -83,6 +83,7 @@ namespace Assets.Platform.WebApi.Core
                 {
                     error(www.error);
                 }
+                www.Dispose();
             }
         }
 

@@ -81,10 +81,13 @@ namespace PelviRen.WebApi.Models.Features
                     try
                     {
                         // Keys with no matching property, which is a case-sensitive lookup, and
-                        // values of an incompatible type are skipped silently. No numeric
-                        // conversion happens here, so a long value for a double? property is
-                        // skipped.
-                        typeof(T).GetProperty(pair.Key).SetValue(newFeature, pair.Value, null);
+                        // values of an incompatible type are skipped silently. A whole number
+                        // arrives as a long, so it is made a double for a double or double?
+                        // property.
+                        var property = typeof(T).GetProperty(pair.Key);
+                        var value = pair.Value is long && (Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType) == typeof(double)
+                            ? Convert.ToDouble(pair.Value) : pair.Value;
+                        property.SetValue(newFeature, value, null);
                     }
                     catch
                     {

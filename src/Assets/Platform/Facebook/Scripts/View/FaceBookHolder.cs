@@ -23,12 +23,17 @@ namespace Assets.Platform.Facebook.Scripts.View
         // Use this for initialization
         void Start()
         {           
-            // Subscriptions are never removed; the singleton keeps this holder referenced after it
-            // is destroyed.
+            // Removed in OnDestroy, so the singleton lets a destroyed holder go.
             FaceBook.Instance.OnLoginSuccessEvent += Instance_OnLoginSuccessEventHandler;
             FaceBook.Instance.OnNeedShowConnectToFaceBookPopupEvent += Instance_OnNeedShowConnectToFaceBookPopupEventHandler;
 
             Debug.Log("PlatFaceBookCanvas Start");
+        }
+
+        void OnDestroy()
+        {
+            FaceBook.Instance.OnLoginSuccessEvent -= Instance_OnLoginSuccessEventHandler;
+            FaceBook.Instance.OnNeedShowConnectToFaceBookPopupEvent -= Instance_OnNeedShowConnectToFaceBookPopupEventHandler;
         }
 
         // Update is called once per frame
@@ -79,6 +84,8 @@ namespace Assets.Platform.Facebook.Scripts.View
                 print("this.connectToFbPopup = NULL. manual set connectToFbPopup!");
                 var child = transform.GetChild(0);
                 print("child.name=" + child.name);
+                // Kept as the popup, so that closing it finds it.
+                this.connectToFbPopup = child.GetComponent<ConnectToFBPopup>();
                 child.gameObject.SetActive(true);
             }
             else

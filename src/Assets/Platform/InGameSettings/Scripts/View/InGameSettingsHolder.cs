@@ -18,8 +18,13 @@ namespace Assets.Platform.InGameSettings.Scripts.View
         // Use this for initialization
         void Start()
         {          
-            // Never unsubscribed; the static settings instance keeps this holder referenced.
+            // Unsubscribed in OnDestroy, so the static settings instance lets a destroyed holder go.
             InGameSettings.Instance.OnNeedShowInGameSettingsEvent += Instance_OnNeedShowInGameSettingsEventHandler;
+        }
+
+        void OnDestroy()
+        {
+            InGameSettings.Instance.OnNeedShowInGameSettingsEvent -= Instance_OnNeedShowInGameSettingsEventHandler;
         }
        
         private void Instance_OnNeedShowInGameSettingsEventHandler(object sender, EventArgs e)

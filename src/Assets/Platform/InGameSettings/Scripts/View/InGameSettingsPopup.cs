@@ -32,6 +32,13 @@ namespace Assets.Platform.InGameSettings.Scripts.View
             FaceBook.Instance.OnLoginFailedEvent += Instance_OnFaceBookLoginFailedEventHandler;
             FaceBook.Instance.OnLogoutSuccessEvent += Instance_OnLogoutSuccessEventHandler;
         }
+
+        void OnDestroy()
+        {
+            FaceBook.Instance.OnLoginSuccessEvent -= Instance_OnFaceBookLoginSuccessEventHandler;
+            FaceBook.Instance.OnLoginFailedEvent -= Instance_OnFaceBookLoginFailedEventHandler;
+            FaceBook.Instance.OnLogoutSuccessEvent -= Instance_OnLogoutSuccessEventHandler;
+        }
       
         // Update is called once per frame
         void Update()

@@ -31,6 +31,11 @@ namespace Assets.Platform.LeaderBoard.Scripts.View
             LeaderBoard.Instance.OnNeedShowWinPopupEvent += Instance_OnNeedShowWinPopupEventHandler;
         }
 
+        void OnDestroy() {
+            LeaderBoard.Instance.OnNeedShowTopListEvent -= Instance_OnNeedShowTopListEventHandler;
+            LeaderBoard.Instance.OnNeedShowWinPopupEvent -= Instance_OnNeedShowWinPopupEventHandler;
+        }
+
         public void OnCloseWinLostPopup() {
             Singleton<SimpleSound.Scripts.SimpleSoundHelper>.Instance.PlayButtonTap();
             // The dim layer is hidden in the animation callback, so it stays up until the popup

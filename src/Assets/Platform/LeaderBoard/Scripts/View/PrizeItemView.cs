@@ -94,13 +94,18 @@ namespace Assets.Platform.LeaderBoard.Scripts.View
 
                 Assets.Platform.WebApi.Core.Singleton<SpriteLoader>.Instance.GetSprite(imageUrl, (sprite, url) => {
                     if (sprite) {
-                        prizeImage.sprite = sprite;
+                        // A row rebound to another index meanwhile keeps that index's image.
+                        if (index == Index) {
+                            prizeImage.sprite = sprite;
+                        }
                     }
                     else {
                         // Stores the failure for the index so the URL is not requested again for
                         // it.
                         useDefaultSprite[index] = true;
-                        prizeImage.sprite = prizeSpriteDefault;
+                        if (index == Index) {
+                            prizeImage.sprite = prizeSpriteDefault;
+                        }
                     }
                 });
             }

@@ -20,6 +20,16 @@ namespace Assets.Platform.MiniGames.WinLosePopup.Scripts
         
         private Action onCloseCallback;
 
+        /// <summary>
+        /// The body's alignment as laid out, which a loss uses; a win changes it.
+        /// </summary>
+        private TextAnchor lossBodyAlignment;
+
+        private void Awake()
+        {
+            lossBodyAlignment = bodyText.alignment;
+        }
+
         private void Start()
         {
             button.Click += Button_ClickEventHandler;
@@ -42,12 +52,15 @@ namespace Assets.Platform.MiniGames.WinLosePopup.Scripts
             }
             else
             {
-                // The loss branch leaves prizeText and winBg as they were; they are only switched
-                // on by a win.
+                // A loss hides the prize and the win background that an earlier win left on.
                 headerText.text = "BETTER LUCK";
                 headerText2.text = "NEXT TIME";
+                bodyText.alignment = lossBodyAlignment;
                 bodyText.text = "CLICK BELOW \n TO TRY AGAIN";
+                prizeText.SetActive(false);
                 button.GetComponentInChildren<Text>().text = "Back to game";
+
+                winBg.SetActive(false);
             }
 
             this.onCloseCallback = onCloseCallBack;
