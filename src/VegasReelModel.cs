@@ -185,8 +185,8 @@ public class VegasReelModel : MonoBehaviour, IBoardDynamicElement
     private void OnSymbolSelect(SymbolType symbol)
     {
         // Searches the window from index 1; when the selected symbol sits past index 1 the window
-        // advances by one.
-        var index = symbolQueue.ToList().IndexOf(symbol, 1);
+        // advances by one. An empty queue leaves the window unchanged.
+        var index = symbolQueue.ToList().IndexOf(symbol, Mathf.Min(1, symbolQueue.Count));
         if (index > 1)
         {
             RemoveFirstSymbol();

@@ -49,6 +49,10 @@ namespace Assets.Platform.LeaderBoard.Scripts.View
             this.Instance_OnUpdatedEventHandler();
         }
 
+        void OnDestroy() {
+            LeaderBoard.Instance.OnUpdatedEvent -= Instance_OnUpdatedEventHandler;
+        }
+
         private void Instance_OnUpdatedEventHandler() {
             if (LeaderBoard.Instance.DefaultLeaderBoard != null) {
                 LeaderboardViewModel lb = LeaderBoard.Instance.DefaultLeaderBoard;

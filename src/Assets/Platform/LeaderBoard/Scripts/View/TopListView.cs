@@ -34,6 +34,11 @@ namespace Assets.Platform.LeaderBoard.Scripts.View
       Instance_OnUpdatedEventHandler();
     }
 
+    void OnDestroy()
+    {
+      LeaderBoard.Instance.OnUpdatedEvent -= Instance_OnUpdatedEventHandler;
+    }
+
     private void Instance_OnUpdatedEventHandler()
     {
       if (LeaderBoard.Instance.DefaultLeaderBoard != null)
