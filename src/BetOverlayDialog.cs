@@ -86,8 +86,8 @@ public class BetOverlayDialog : MonoBehaviour
     /// </summary>
     private void GetMaxBetAndCoinCount(int[] bets, int[] coins, int money, out int maxBet, out int maxCoinCount)
     {
-        // Sentinel larger than any expected remainder so the first affordable pair always wins.
-        int currentResult = 999999999;
+        // Sentinel no remainder can exceed, so the first affordable pair always wins.
+        int currentResult = int.MaxValue;
         int betResult = 0;
         int coinCounResult = 0;
         for (int betIndex = 0; betIndex < bets.Length; betIndex++)

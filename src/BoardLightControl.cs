@@ -40,11 +40,14 @@ public class BoardLightControl : MonoBehaviour {
 
 	private void MatchManager_MatchPaused(object sender, System.EventArgs e)
 	{
+		// Pauses can arrive before Start has collected the groups, which play nothing yet.
+		if (lampGroups == null) return;
 		lampGroups.ToList().ForEach(i => i.PauseAnimation());
 	}
 
 	private void MatchManager_MatchUnpaused(object sender, System.EventArgs e)
 	{
+		if (lampGroups == null) return;
 		lampGroups.ToList().ForEach(i => i.ResumeAnimation());
 	}
 

@@ -122,12 +122,13 @@ public class BonusView : MonoBehaviour
             UpdateUI(isInOpeningSequence);
 
             // During the opening sequence the panel is not triggered; the animator bool decides
-            // what plays when the opening finishes.
+            // what plays when the opening finishes. Afterwards only a bonus ready to be shown
+            // opens it.
             if (isInOpeningSequence)
             {
                 animator.SetBool("IsBonusAvailableOnStart", currentBonus.IsReadyToBeShownInStore());
             }
-            else
+            else if (currentBonus.IsReadyToBeShownInStore())
             {
                 ShowBonusPanel();
             }

@@ -20,9 +20,10 @@ public class DigitalLabel : MonoBehaviour
     [SerializeField]
     private Transform shineEffectsBottom;
 
-    private Image[] topEffectRenderers;
+    // Empty until Start fills them, and left empty for a missing shine container.
+    private Image[] topEffectRenderers = new Image[0];
 
-    private Image[] bottomEffectRenderers;
+    private Image[] bottomEffectRenderers = new Image[0];
 
     private string text;
 

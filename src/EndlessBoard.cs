@@ -161,8 +161,13 @@ public class EndlessBoard : Board {
 			user.DelayMoneyWonCounter = true;
 			yield return new UnityEngine.WaitForSeconds(delay);
 			// The match is paused only after the delay, so slot visuals finish first. Each dialog
-			// shown here is matched by an unpause when the dialog hides.
-			matchManager.PauseCurrentMatch();
+			// shown here is matched by an unpause when the dialog hides; a type with no dialog
+			// pauses nothing and releases the counter at once.
+			if (endRDM.transform.Find(dialogType.ToString()) != null) {
+				matchManager.PauseCurrentMatch();
+			} else {
+				user.UpdateMoneyWonCounterManually();
+			}
 			endRDM.ShowDialog(dialogType, (int)wonCoinCount, isSlotWinning);
 		}
 	}
@@ -174,12 +179,12 @@ public class EndlessBoard : Board {
 
 	/// <summary>
 	/// Picks the first win message whose inclusive percent range holds the win-to-bet ratio. A zero
-	/// bet makes the ratio infinite. No win, or no match, falls back to Win, so Lose is never
-	/// returned here.
+	/// bet makes the ratio infinite, the highest percent. No win, or no match, falls back to Win, so
+	/// Lose is never returned here.
 	/// </summary>
 	public static EndRoundDialogType GetDialogTypeByWinningAndBet(float wonCoinCount, float bet) {
 		var winMessages = Singleton<GameConfig>.Instance.WinMessages;
-		int winInPercent = UnityEngine.Mathf.RoundToInt(100f * (wonCoinCount / bet));
+		int winInPercent = bet != 0 ? UnityEngine.Mathf.RoundToInt(100f * (wonCoinCount / bet)) : int.MaxValue;
 		if (wonCoinCount > 0) {
 			foreach (var winMessage in winMessages) {
 				bool low = !winMessage.Low.HasValue || !(winMessage.Low.Value > winInPercent);

@@ -48,9 +48,9 @@ public class FooterButton : MonoBehaviour
         m_button = GetComponent<Button>();
         m_buttonText = GetComponentInChildren<Text>();
         _isEnabled = IsEnabled;
-        // A value that differs from Value forces the first Update to draw the label. This fails
-        // when Value is 0, because -0 equals 0.
-        _value = -Value;
+        // A value that differs from Value, its complement (-1 for 0), forces the first Update to
+        // draw the label.
+        _value = ~Value;
     }
 
     private void Update()

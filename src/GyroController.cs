@@ -44,14 +44,14 @@ public class GyroController : MonoBehaviour {
 			newEulerAngles.x = Mathf.Clamp(newEulerAngles.x, minRotationX, maxRotationX);
 
 		} else {
-			newEulerAngles.x = Mathf.Clamp(newEulerAngles.x, 360f - maxRotationX, 360f);
+			newEulerAngles.x = Mathf.Clamp(newEulerAngles.x, 360f + minRotationX, 360f);
 		}
 
 		if (newEulerAngles.y < 180f) {
 			newEulerAngles.y = Mathf.Clamp(newEulerAngles.y, minRotationY, maxRotationY);
 
 		} else {
-			newEulerAngles.y = Mathf.Clamp(newEulerAngles.y, 360f - maxRotationY, 360f);
+			newEulerAngles.y = Mathf.Clamp(newEulerAngles.y, 360f + minRotationY, 360f);
 		}
 
 		transform.eulerAngles = newEulerAngles;

@@ -133,10 +133,11 @@ public class LampGroup : MonoBehaviour
 
             if (i == (repeat - 1) && onCompleted != null)
             {
-                onCompleted();
-                // Cleared after completion so a later PlayAnimation does not call the
-                // already-finished callback a second time.
+                // Cleared before completion so a PlayAnimation from the callback, or a later one,
+                // does not call the already-finished callback a second time, and keeps its own
+                // coroutine.
                 mainCoroutine = null;
+                onCompleted();
             }
 
             if (isPingPong)
@@ -147,11 +148,11 @@ public class LampGroup : MonoBehaviour
     }
 
     /// <summary>
-    /// A negative loops value repeats forever; 0 is treated as 1 pass.
+    /// A negative loops value repeats forever (one pass without frames); 0 is treated as 1 pass.
     /// </summary>
     private IEnumerator PlayAnimationCoroutine(LightAnimation animation, SyncFrame syncFrame, bool isOppositeDirection = false)
     {
-        bool isInfiniteLoop = animation.loops < 0;
+        bool isInfiniteLoop = animation.loops < 0 && animation.frames.Length > 0;
         int i = 0;
         IEnumerable<Frame> frames = (isOppositeDirection ? animation.frames.Reverse() : animation.frames);
         int loopCount = Mathf.Max(animation.loops, 1);
@@ -226,6 +227,8 @@ public class LampGroup : MonoBehaviour
                     }
                 }
             }
+            // A sync ID past the last frame is dropped after one pass, so the next pass plays.
+            syncFrame = new SyncFrame();
         }
     }
 

@@ -250,12 +250,12 @@ public class LevelAndLayoutManager : MonoBehaviour
 			}
 			isRandom = playedLevels.PlayedAllLevels;
 			// If the saved level or layout no longer exists, play falls back to the first one-time
-			// level. If there is none, currLevel is null and the lookup that follows throws.
+			// level, or to the first level if there is none.
 			if (currLevel == null || currLayout == null)
 			{
 				currLevel = (from i in levelDict.Select((KeyValuePair<Transform, List<Transform>> i) => i.Key)
 					where GetLevelPlayedOnceStatus(i)
-					select i).FirstOrDefault();
+					select i).FirstOrDefault() ?? levelDict.First().Key;
 				currLayout = levelDict[currLevel].FirstOrDefault();
 			}
 		}
@@ -371,8 +371,8 @@ public class LevelAndLayoutManager : MonoBehaviour
 		LevelAndLayout levelAndLayout = randomLLs.First();
 		randomLLs.Remove(levelAndLayout);
 		// This guards against playing the same pair twice in a row across a reshuffle. It pulls a
-		// second entry, so it needs at least two entries left in randomLLs.
-		if (levelAndLayout.Level == currLevel && levelAndLayout.Layout == currLayout)
+		// second entry only when one is left, so a single repeatable pair plays again.
+		if (levelAndLayout.Level == currLevel && levelAndLayout.Layout == currLayout && randomLLs.Count > 0)
 		{
 			levelAndLayout = randomLLs.First();
 			randomLLs.Remove(levelAndLayout);

@@ -125,15 +125,13 @@ public class MatchManager: MonoBehaviour
     match.CoinCountLeft = ChosenCoinCount;
     match.CoinDenomination = ChosenCoinDenomination;
 
-    // The match is added before the affordability check, so a refused start still becomes
-    // CurrentMatch.
-    matches.Add(match);
-    
     Coin.ResetCount();
     
-    // With a null count or denomination the check always passes.
+    // With a null count or denomination the check always passes. Only an affordable match is
+    // added, so a refused start leaves CurrentMatch as it was.
     if (user.CanAffordToPlay(ChosenCoinCount, ChosenCoinDenomination))
     {
+      matches.Add(match);
       if (matchIsActive)
       {
         // An active match is ended first; the new one starts only when the end handler calls back.

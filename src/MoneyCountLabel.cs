@@ -29,7 +29,8 @@ public class MoneyCountLabel : MonoBehaviour
     private void User_MoneyCountChanged(object sender, MoneyEventArgs e)
     {
         // After a collect, the count waits 0.75 seconds and then rolls over 3 seconds. Other
-        // changes roll over 0.5 seconds immediately.
+        // changes roll over 0.5 seconds immediately. A newer change drops a wait still pending.
+        StopAllCoroutines();
         if (user.SlowDownMoneyCounter)
         {
             StartCoroutine(MoneyCountChanged(0.75f, 3f, e.Count));

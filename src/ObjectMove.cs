@@ -29,8 +29,9 @@ public class ObjectMove : MonoBehaviour, IBoardDynamicElement
         set
         {
             m_duration = value;
-            // Setting Duration replaces the live speed right away, even while stopped.
-            speed = CalculateSpeed();
+            // Setting Duration replaces the sweep speed that BeginWork ramps to, and the live
+            // speed right away, even while stopped.
+            speed = startMovingSpeed = CalculateSpeed();
         }
     }
 
@@ -147,7 +148,8 @@ public class ObjectMove : MonoBehaviour, IBoardDynamicElement
             isMissedEndWork = true;
             return;
         }
-        float from = startMovingSpeed;
+        // Speed ramps down from where it is, so a stopped element stays still.
+        float from = speed;
         float to = 0.0f;
         float animDuration = 0.25f;
         LeanTween.value(gameObject, UpdateDurationCallback, from, to, animDuration);

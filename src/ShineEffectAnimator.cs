@@ -29,8 +29,12 @@ public class ShineEffectAnimator : MonoBehaviour
         leantweenAnim = LeanTween.scale(rect, Vector3.one * scaleValue, 0.5f).setLoopPingPong();
     }
 
+    /// <summary>
+    /// Cancels every tween on this object: the pop-in (so its completion never starts the pulse),
+    /// the spin and the pulse; OnEnable starts them again.
+    /// </summary>
     private void OnDisable()
     {
-        if (leantweenAnim != null) LeanTween.cancel(leantweenAnim.uniqueId);
+        LeanTween.cancel(gameObject);
     }
 }

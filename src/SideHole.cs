@@ -55,7 +55,8 @@ public class SideHole : MonoBehaviour, IBoardElement
 	private IEnumerator ResetPosition(Coin coin)
 	{
 		collideAndSound.PlayAudio(consumeSound);
-		while (Vector3.Distance(coin.transform.position, transform.position) > 0.001f)
+		// A destroyed coin enters the loop, whose check ends the pull.
+		while (coin == null || Vector3.Distance(coin.transform.position, transform.position) > 0.001f)
 		{
 			if (coin == null) yield break;
 

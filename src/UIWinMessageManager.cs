@@ -86,11 +86,11 @@ public class UIWinMessageManager : Singleton<UIWinMessageManager>
                 newWinMessage.gameObject.SetActive(true);
 
                 // Importance is where the win falls between bet and 10x bet: bet 10, win 55 gives
-                // (55-10)/90 = 0.5. A zero bet makes diff zero.
+                // (55-10)/90 = 0.5. A zero bet makes diff zero, and a win on it the most important.
                 var mwIb = e.bet;
                 var mwIb10 = e.bet * 10;
                 int diff = mwIb10 - mwIb;
-                float loc = (Mathf.Clamp(e.win_coin_count, mwIb, mwIb10) - mwIb) / (float) diff;
+                float loc = diff != 0 ? (Mathf.Clamp(e.win_coin_count, mwIb, mwIb10) - mwIb) / (float) diff : 1f;
 
                 // Holds back the won-money counter until the popup's completion callback updates
                 // it.

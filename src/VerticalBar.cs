@@ -133,10 +133,12 @@ public class VerticalBar : MonoBehaviour, IBoardElement
             lightSprites[Level - 1].enabled = true;
         }
 
-        // Reaching level 6 swaps the stripe material and reports "bar/activate" with this bar's Id
-        // and the last coin.
-        if (isWin && coloredStripeRenderer) {
-            coloredStripeRenderer.sharedMaterial = m_winMaterial;
+        // Reaching level 6 swaps the stripe material, if there is a stripe, and reports
+        // "bar/activate" with this bar's Id and the last coin.
+        if (isWin) {
+            if (coloredStripeRenderer) {
+                coloredStripeRenderer.sharedMaterial = m_winMaterial;
+            }
             location.TriggerEvent("bar/activate", -1, Id, 0, lastCoin, this);
         }
     }

@@ -119,8 +119,12 @@ namespace Game.Tests
                 Assert.True(matches.IsStopped);
                 Assert.NotEqual(0, frame.GetFrame("SetBet_loop").ID);
 
+                // The restart ramps the mover up to the sweep speed of its duration, changed while stopped.
+                var mover = World.Find("Mover").GetComponent<ObjectMove>();
+                mover.Duration = 1f;
                 world.Run("click DropButton\nwait 0.5");
                 Assert.False(matches.IsStopped);
+                Assert.Equal(1f, mover.Speed);
                 Assert.NotEqual(0, star.GetFrame("Star_Rotate").ID);
                 world.Run("hit coin Bumper\nhit coin Bumper\nwait 4");
                 Assert.False(matches.IsStopped);
@@ -154,6 +158,15 @@ namespace Game.Tests
                 Assert.False(Active("level_1/layout_1"));
                 Assert.True(world.RunUntil(() => Reports(world, "game/play").Length == 3));
                 Assert.Equal("2", (string)Reports(world, "game/play")[2]["layout_id"]);
+
+                // A saved level that an update removed: the first level is played.
+                EngineHost.Reset();
+                PlayerPrefs.SetString("Played Levels", "{\"LastPlayedLL\":{\"Level\":\"9\",\"Layouts\":[\"1\"]}}");
+                Player.Host.Boot();
+                Play(world);
+                Assert.True(world.RunUntil(() => Reports(world, "game/play").Length == 4));
+                Assert.Equal("1", (string)Reports(world, "game/play")[3]["level_id"]);
+                Assert.True(Active("level_1/layout_1"));
             }
         }
 
@@ -253,6 +266,85 @@ namespace Game.Tests
                     world.Run("click DropButton\nwait 0.2\n" + string.Concat(Enumerable.Repeat("hit coin Bumper\n", 7)) + "enter coin LevelHole\nwait 6");
                     Assert.Equal(total, won.text);
                 }
+
+                // A win message naming a dialog the board has none of pauses nothing and shows the win at once.
+                GameConfig.Instance.WinMessages = new[] { new PelviRen.WebApi.Models.WinMessage { Id = "Lose" } };
+                world.Run("click DropButton\nwait 0.2\n" + string.Concat(Enumerable.Repeat("hit coin Bumper\n", 7)) + "wait 1");
+                Assert.False(Location.Instance.MatchManager.IsPaused);
+                Assert.Equal("3", won.text);
+            }
+        }
+
+        [Fact]
+        public void ACollectThatCannotAffordTheBetKeepsTheRunningMatch()
+        {
+            using (var world = new World())
+            {
+                Play(world);
+                var matches = Location.Instance.MatchManager;
+                world.Run("click BetButton\nwait 0.5\nclick CoinCountPicker/Content/Item_20\nclick CoinValuePicker/Content/Item_5\nclick ConfirmButton\nwait 0.5");
+                world.Run("click DropButton\nwait 0.2\n" + string.Concat(Enumerable.Repeat("hit coin Bumper\n", 7)) + "wait 1");
+                var match = matches.CurrentMatch;
+                // The balance falls below the bet of 20 coins of 5: the collect starts no match.
+                User.Instance.MoneyCount = 50;
+                world.Run("click CollectWinnings\nwait 1");
+                Assert.Same(match, matches.CurrentMatch);
+            }
+        }
+
+        [Fact]
+        public void AChainedOrSyncedLampAnimationPlaysOn()
+        {
+            using (var world = new World())
+            {
+                Play(world);
+                var frame = World.Find("frameLamps").GetComponent<LampGroup>();
+                // A completion that starts the next animation on the same group runs once.
+                var calls = 0;
+                frame.PlayAnimation("DisableLight_cw_1", onCompleted: () => { if (++calls == 1) frame.PlayAnimation("SetBet_loop"); });
+                world.Run("wait 1");
+                Assert.Equal(1, calls);
+                Assert.NotEqual(0, frame.GetFrame("SetBet_loop").ID);
+
+                // A sync frame past the last frame of an endless animation: it plays from its first frame.
+                var slot = World.Find("slotsLamps1").GetComponent<LampGroup>();
+                var call = new System.Threading.Thread(() => slot.PlayAnimation("SlotArrowsReelSpinning", syncFrame: new SyncFrame { ID = 9 })) { IsBackground = true };
+                call.Start();
+                Assert.True(call.Join(5000));
+                Assert.Equal(1, slot.GetFrame("SlotArrowsReelSpinning").ID);
+            }
+        }
+
+        [Fact]
+        public void ABalanceLabelWithoutShinesFollowsTheBalance()
+        {
+            using (var world = new World())
+            {
+                Play(world);
+                var exceptions = new System.Collections.Generic.List<string>();
+                System.Action<LogType, string> log = (type, text) => { if (type == LogType.Exception) exceptions.Add(text); };
+                Debug.Printed += log;
+                var label = new GameObject("PlainBalance", typeof(DigitalLabel), typeof(MoneyCountLabel));
+                world.Run("wait 0.2\nclick DropButton\nwait 1");
+                Debug.Printed -= log;
+                Assert.Equal(User.Instance.MoneyCount.ToString(), label.GetComponent<DigitalLabel>().Text);
+                Assert.Empty(exceptions);
+            }
+        }
+
+        [Fact]
+        public void AShineStopsAllItsTweensWhenDisabled()
+        {
+            using (var world = new World())
+            {
+                Play(world);
+                var shine = new GameObject("Shine", typeof(RectTransform), typeof(ShineEffectAnimator));
+                world.Run("wait 1.5");
+                shine.SetActive(false);
+                shine.SetActive(true);
+                shine.SetActive(false);
+                world.Run("wait 1.5");
+                Assert.False(LeanTween.isTweening(shine));
             }
         }
     }

@@ -121,6 +121,15 @@ namespace Game.Tests
                 BonusesService.Instance.Collect((string)bonus["BonusId"], list => Assert.True(list[0].Timer.TotalMinutes > 59));
                 world.Run("wait 1");
                 Assert.Equal(coins + amount, player.Coins);
+
+                // A bonus still in its cooldown, set while the panel is hidden, keeps it hidden.
+                var view = World.Find("Bonus").GetComponent<BonusView>();
+                view.SetBonus(null);
+                world.Run("wait 1");
+                Assert.Null(World.Find("BonusPanel"));
+                view.SetBonus(new UserBonus { BonusId = "later", Title = "LATER", Cooldown = System.TimeSpan.FromMinutes(5) });
+                world.Run("wait 1");
+                Assert.Null(World.Find("BonusPanel"));
             }
         }
     }
