@@ -45,7 +45,7 @@ public class PegClearableGroupManager : MonoBehaviour, IBoardElement, IPegGroupM
     }
 
     /// <summary>
-    /// Counts pegs still above Disabled, including solid ones.
+    /// Counts pegs still above Disabled; solid ones (-1) are below it and not counted.
     /// </summary>
     private int GetNonDisabledAndNonSolidPegsCountLeft()
     {
