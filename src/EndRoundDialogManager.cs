@@ -46,9 +46,14 @@ public class EndRoundDialogManager : Singleton<EndRoundDialogManager>
     #endregion
     #region ### Logic controls ###
 
+    public bool HasDialog(EndRoundDialogType type)
+    {
+        return endRoundDialogs.ContainsKey(type);
+    }
+
     public void ShowDialog(EndRoundDialogType type, int coinCount, bool isSlotWinning)
     {
-        if (endRoundDialogs.ContainsKey(type))
+        if (HasDialog(type))
         {
             if (EndRoundDialogShowed != null)
             {

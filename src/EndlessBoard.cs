@@ -163,7 +163,7 @@ public class EndlessBoard : Board {
 			// The match is paused only after the delay, so slot visuals finish first. Each dialog
 			// shown here is matched by an unpause when the dialog hides; a type with no dialog
 			// pauses nothing and releases the counter at once.
-			if (endRDM.transform.Find(dialogType.ToString()) != null) {
+			if (endRDM.HasDialog(dialogType)) {
 				matchManager.PauseCurrentMatch();
 			} else {
 				user.UpdateMoneyWonCounterManually();
