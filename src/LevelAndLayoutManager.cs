@@ -43,26 +43,26 @@ public class LevelAndLayoutManager : MonoBehaviour
 
 		public void Play(Transform level, Transform layout)
 		{
-			string id = GetID(level);
-			string id2 = GetID(layout);
+			string levelID = GetID(level);
+			string layoutID = GetID(layout);
 			PlayedLayouts playedLayouts = new PlayedLayouts
 			{
-				Level = id,
+				Level = levelID,
 				IsPlayOnce = GetLevelPlayedOnceStatus(level),
 				Layouts = new List<string>
 				{
-					id2
+					layoutID
 				}
 			};
 			Assets.Platform.WebApi.Core.Singleton<Assets.Platform.WebApi.ReportingService>.Instance.Report("game/play", new
 			{
-				level_id = id,
-				layout_id = id2,
+				level_id = levelID,
+				layout_id = layoutID,
 				app_version = Application.version
 			});
 			if (this.LevelStartsPlaying != null)
 			{
-				this.LevelStartsPlaying(this, new LevelAndLayoutEventArgs(id, id2));
+				this.LevelStartsPlaying(this, new LevelAndLayoutEventArgs(levelID, layoutID));
 			}
 			// Replaying the same level and layout as last time still reports and raises the event,
 			// but it does not change what is stored.
@@ -75,13 +75,13 @@ public class LevelAndLayoutManager : MonoBehaviour
 			if (LastPlayedLL != null && LastPlayedLL.IsPlayOnce)
 			{
 				string lastLevelID = LastPlayedLL.Level;
-				string layout2 = LastPlayedLL.GetLayout();
-				PlayedLayouts playedLayouts2 = Levels.Where((PlayedLayouts i) => i.Level == lastLevelID).FirstOrDefault();
-				if (playedLayouts2 != null)
+				string lastLayoutID = LastPlayedLL.GetLayout();
+				PlayedLayouts lastLevelLayouts = Levels.Where((PlayedLayouts i) => i.Level == lastLevelID).FirstOrDefault();
+				if (lastLevelLayouts != null)
 				{
-					if (!playedLayouts2.Layouts.Contains(layout2))
+					if (!lastLevelLayouts.Layouts.Contains(lastLayoutID))
 					{
-						playedLayouts2.Layouts.Add(layout2);
+						lastLevelLayouts.Layouts.Add(lastLayoutID);
 					}
 				}
 				else
@@ -188,8 +188,8 @@ public class LevelAndLayoutManager : MonoBehaviour
 		originalLLs = new List<LevelAndLayout>();
 		randomLLs = new List<LevelAndLayout>();
 		levelSwitchAnimator = levelSwitch.GetComponent<Animator>();
-		string text = PlayerPrefs.GetString("Played Levels");
-		playedLevels = (string.IsNullOrEmpty(text) ? new PlayedLevels() : JsonUtility.FromJson<PlayedLevels>(text));
+		string savedJson = PlayerPrefs.GetString("Played Levels");
+		playedLevels = (string.IsNullOrEmpty(savedJson) ? new PlayedLevels() : JsonUtility.FromJson<PlayedLevels>(savedJson));
 		playedLevels.LevelStartsPlaying += delegate(object sender, LevelAndLayoutEventArgs e)
 		{
 			if (this.LevelAndLayoutChanged != null)
@@ -201,16 +201,16 @@ public class LevelAndLayoutManager : MonoBehaviour
 		// session.
 		isRandom = playedLevels.PlayedAllLevels;
 		Transform[] children = GetChildren(base.transform, "level_");
-		foreach (Transform key in children)
+		foreach (Transform levelTransform in children)
 		{
-			levelDict.Add(key, null);
+			levelDict.Add(levelTransform, null);
 		}
 		// ElementAt is used because the dictionary values cannot be reassigned while it is being
 		// enumerated with foreach.
 		for (int j = 0; j < levelDict.Count; j++)
 		{
-			Transform key2 = levelDict.ElementAt(j).Key;
-			levelDict[key2] = GetChildren(key2, "layout_").ToList();
+			Transform levelTransform = levelDict.ElementAt(j).Key;
+			levelDict[levelTransform] = GetChildren(levelTransform, "layout_").ToList();
 		}
 		// originalLLs leaves out one-time levels, so random order never returns to them.
 		// Sequential order still visits them through levelDict.
@@ -220,12 +220,12 @@ public class LevelAndLayoutManager : MonoBehaviour
 			{
 				continue;
 			}
-			foreach (Transform item in level.Value)
+			foreach (Transform layout in level.Value)
 			{
 				originalLLs.Add(new LevelAndLayout
 				{
 					Level = level.Key,
-					Layout = item
+					Layout = layout
 				});
 			}
 		}
@@ -310,18 +310,18 @@ public class LevelAndLayoutManager : MonoBehaviour
 	/// Matching is case-insensitive and keeps hierarchy order. That order sets the sequence used by
 	/// SetNextLayout.
 	/// </summary>
-	private Transform[] GetChildren(Transform trns, string nameStartsWith)
+	private Transform[] GetChildren(Transform parent, string nameStartsWith)
 	{
-		List<Transform> list = new List<Transform>();
-		for (int i = 0; i < trns.childCount; i++)
+		List<Transform> children = new List<Transform>();
+		for (int i = 0; i < parent.childCount; i++)
 		{
-			Transform child = trns.GetChild(i);
+			Transform child = parent.GetChild(i);
 			if (child.name.ToLower().StartsWith(nameStartsWith.ToLower()))
 			{
-				list.Add(child);
+				children.Add(child);
 			}
 		}
-		return list.ToArray();
+		return children.ToArray();
 	}
 
 	private void ApplyActivnessForCurrLLAndSlots()
@@ -329,9 +329,9 @@ public class LevelAndLayoutManager : MonoBehaviour
 		foreach (KeyValuePair<Transform, List<Transform>> level in levelDict)
 		{
 			level.Key.gameObject.SetActive(level.Key == currLevel);
-			foreach (Transform item in level.Value)
+			foreach (Transform layout in level.Value)
 			{
-				item.gameObject.SetActive(item == currLayout);
+				layout.gameObject.SetActive(layout == currLayout);
 			}
 		}
 	}
@@ -340,22 +340,22 @@ public class LevelAndLayoutManager : MonoBehaviour
 	/// The ID is the lowercased remainder of the name after the prefix, e.g. "Layout_Bonus2" gives
 	/// "bonus2". Null, or a name without either prefix, gives an empty string.
 	/// </summary>
-	public static string GetID(Transform trnsform)
+	public static string GetID(Transform levelOrLayout)
 	{
-		string result = string.Empty;
-		if (trnsform != null)
+		string id = string.Empty;
+		if (levelOrLayout != null)
 		{
-			string text = trnsform.name;
-			if (text.ToLower().StartsWith("level_"))
+			string name = levelOrLayout.name;
+			if (name.ToLower().StartsWith("level_"))
 			{
-				result = text.Substring("level_".Length).ToLower();
+				id = name.Substring("level_".Length).ToLower();
 			}
-			if (text.ToLower().StartsWith("layout_"))
+			if (name.ToLower().StartsWith("layout_"))
 			{
-				result = text.Substring("layout_".Length).ToLower();
+				id = name.Substring("layout_".Length).ToLower();
 			}
 		}
-		return result;
+		return id;
 	}
 
 	private void SetNextRandomLayout()
@@ -388,12 +388,12 @@ public class LevelAndLayoutManager : MonoBehaviour
 	/// </summary>
 	private void SetNextLayout()
 	{
-		List<Transform> list = levelDict[currLevel];
+		List<Transform> layouts = levelDict[currLevel];
 		isLevelWasChanged = false;
-		if (currLayout != list.Last())
+		if (currLayout != layouts.Last())
 		{
-			int index = list.IndexOf(currLayout);
-			currLayout = list[index + 1];
+			int index = layouts.IndexOf(currLayout);
+			currLayout = layouts[index + 1];
 			return;
 		}
 		if (currLevel == levelDict.Keys.Last())
@@ -402,8 +402,8 @@ public class LevelAndLayoutManager : MonoBehaviour
 		}
 		else
 		{
-			int index2 = levelDict.Keys.ToList().IndexOf(currLevel);
-			currLevel = levelDict.ElementAt(index2 + 1).Key;
+			int levelIndex = levelDict.Keys.ToList().IndexOf(currLevel);
+			currLevel = levelDict.ElementAt(levelIndex + 1).Key;
 		}
 		isLevelWasChanged = true;
 		currLayout = levelDict[currLevel].First();
@@ -496,24 +496,24 @@ public class LevelAndLayoutManager : MonoBehaviour
 		Win win = rm.LastWin;
 		// Only reels whose picked symbol is among the winning symbols count toward the symbol list
 		// and the bet sums.
-		IEnumerable<ReelModel> source = reel.ReelModels.Where((ReelModel i) => win.symbols.Contains(i.PickedSymbol));
+		IEnumerable<ReelModel> winningReels = reel.ReelModels.Where((ReelModel i) => win.symbols.Contains(i.PickedSymbol));
 		int matchesCount = win.matchCount;
-		var symbols = source.Select((ReelModel i) => new
+		var symbols = winningReels.Select((ReelModel i) => new
 		{
 			reel_id = i.Id,
 			symbol_id = rm.GetIdBySymbol(i.PickedSymbol)
 		}).ToArray();
-		int sumOfBetCoinCount = source.Sum((ReelModel i) => i.BetCoinCount);
-		int sumOfBetSize = source.Sum((ReelModel i) => i.BetSize);
+		int sumOfBetCoinCount = winningReels.Sum((ReelModel i) => i.BetCoinCount);
+		int sumOfBetSize = winningReels.Sum((ReelModel i) => i.BetSize);
 		// The win value is rounded to the nearest integer for the report.
-		int num = Mathf.RoundToInt(e.value);
+		int winAmount = Mathf.RoundToInt(e.value);
 		reportingService.Report("game/slot_win", new
 		{
 			matches_count = matchesCount,
 			symbols = symbols,
 			symbol_bets_coin_sum = sumOfBetCoinCount,
 			symbol_bets_size_sum = sumOfBetSize,
-			win_amount = num,
+			win_amount = winAmount,
 			level_id = GetID(currLevel),
 			layout_id = GetID(currLayout),
 			app_version = Application.version
@@ -555,8 +555,7 @@ public class LevelAndLayoutManager : MonoBehaviour
 			yield return new WaitForSeconds(1f);
 			// Only coins with no parent are removed, one second into the intro, so loose coins do
 			// not carry over into the new level.
-			Coin[] array = UnityEngine.Object.FindObjectsOfType<Coin>();
-			foreach (Coin coin in array)
+			foreach (Coin coin in UnityEngine.Object.FindObjectsOfType<Coin>())
 			{
 				if (coin.transform.parent == null)
 				{
@@ -644,23 +643,23 @@ public class LevelAndLayoutManager : MonoBehaviour
 
 	private static string GetLevelTitle(Transform t)
 	{
-		Level component = t.GetComponent<Level>();
-		string text = string.Empty;
-		if (component != null)
+		Level level = t.GetComponent<Level>();
+		string title = string.Empty;
+		if (level != null)
 		{
-			text = component.TitleText;
+			title = level.TitleText;
 		}
 		// A level with no Level component, or an empty title, shows "LOADING".
-		text = (string.IsNullOrEmpty(text) ? "LOADING" : text);
-		return text;
+		title = (string.IsNullOrEmpty(title) ? "LOADING" : title);
+		return title;
 	}
 
 	private static string GetLevelText(Transform t)
 	{
-		Level component = t.GetComponent<Level>();
-		if (component != null)
+		Level level = t.GetComponent<Level>();
+		if (level != null)
 		{
-			return component.ContentText;
+			return level.ContentText;
 		}
 		return string.Empty;
 	}
@@ -670,10 +669,10 @@ public class LevelAndLayoutManager : MonoBehaviour
 	/// </summary>
 	private static bool GetLevelPlayedOnceStatus(Transform t)
 	{
-		Level component = t.GetComponent<Level>();
-		if (component != null)
+		Level level = t.GetComponent<Level>();
+		if (level != null)
 		{
-			return component.IsPlayOnce;
+			return level.IsPlayOnce;
 		}
 		return false;
 	}
