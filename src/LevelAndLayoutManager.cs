@@ -94,7 +94,7 @@ public class LevelAndLayoutManager : MonoBehaviour
 			LastPlayedLL = playedLayouts;
 			// The whole record is saved to PlayerPrefs on every change, including PlayedAllLevels
 			// set earlier by the caller.
-			PlayerPrefs.SetString("Played Levels", JsonUtility.ToJson(this));
+			PlayerPrefs.SetString(playedLevelsKey, JsonUtility.ToJson(this));
 		}
 	}
 
@@ -188,7 +188,7 @@ public class LevelAndLayoutManager : MonoBehaviour
 		originalLLs = new List<LevelAndLayout>();
 		randomLLs = new List<LevelAndLayout>();
 		levelSwitchAnimator = levelSwitch.GetComponent<Animator>();
-		string savedJson = PlayerPrefs.GetString("Played Levels");
+		string savedJson = PlayerPrefs.GetString(playedLevelsKey);
 		playedLevels = (string.IsNullOrEmpty(savedJson) ? new PlayedLevels() : JsonUtility.FromJson<PlayedLevels>(savedJson));
 		playedLevels.LevelStartsPlaying += delegate(object sender, LevelAndLayoutEventArgs e)
 		{
@@ -200,7 +200,7 @@ public class LevelAndLayoutManager : MonoBehaviour
 		// Random order resumes right away on launch if every level was already seen in an earlier
 		// session.
 		isRandom = playedLevels.PlayedAllLevels;
-		Transform[] children = GetChildren(base.transform, "level_");
+		Transform[] children = GetChildren(base.transform, levelPrefix);
 		foreach (Transform levelTransform in children)
 		{
 			levelDict.Add(levelTransform, null);
@@ -210,7 +210,7 @@ public class LevelAndLayoutManager : MonoBehaviour
 		for (int j = 0; j < levelDict.Count; j++)
 		{
 			Transform levelTransform = levelDict.ElementAt(j).Key;
-			levelDict[levelTransform] = GetChildren(levelTransform, "layout_").ToList();
+			levelDict[levelTransform] = GetChildren(levelTransform, layoutPrefix).ToList();
 		}
 		// originalLLs leaves out one-time levels, so random order never returns to them.
 		// Sequential order still visits them through levelDict.
@@ -240,12 +240,12 @@ public class LevelAndLayoutManager : MonoBehaviour
 			// Saved IDs are lowercased by GetID, so the transform names are lowercased here too
 			// before matching, e.g. "Level_A" against "level_" + "a".
 			currLevel = (from i in levelDict.Select((KeyValuePair<Transform, List<Transform>> i) => i.Key)
-				where i.name.ToLower() == "level_" + lvlID
+				where i.name.ToLower() == levelPrefix + lvlID
 				select i).FirstOrDefault();
 			if (currLevel != null)
 			{
 				currLayout = (from i in levelDict[currLevel]
-					where i.name.ToLower() == "layout_" + lyID
+					where i.name.ToLower() == layoutPrefix + lyID
 					select i).FirstOrDefault();
 			}
 			isRandom = playedLevels.PlayedAllLevels;
@@ -346,13 +346,13 @@ public class LevelAndLayoutManager : MonoBehaviour
 		if (levelOrLayout != null)
 		{
 			string name = levelOrLayout.name;
-			if (name.ToLower().StartsWith("level_"))
+			if (name.ToLower().StartsWith(levelPrefix))
 			{
-				id = name.Substring("level_".Length).ToLower();
+				id = name.Substring(levelPrefix.Length).ToLower();
 			}
-			if (name.ToLower().StartsWith("layout_"))
+			if (name.ToLower().StartsWith(layoutPrefix))
 			{
-				id = name.Substring("layout_".Length).ToLower();
+				id = name.Substring(layoutPrefix.Length).ToLower();
 			}
 		}
 		return id;
