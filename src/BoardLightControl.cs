@@ -120,27 +120,27 @@ public class BoardLightControl : MonoBehaviour {
 			var slots = lampGroups.Where(i => i.groupName == "slots" && i.gameObject.activeInHierarchy);
 			// The newly picked slot starts at the furthest frame among slot groups, so their
 			// arrows stay in step.
-			var maxFrame = slots.OrderByDescending(i => i.GetFrame("SlotArrowsReelActive").ID).FirstOrDefault();
+			var leadingSlot = slots.OrderByDescending(i => i.GetFrame("SlotArrowsReelActive").ID).FirstOrDefault();
 			// With no active slot groups, a default frame is used.
-			SyncFrame maxActiveHand = maxFrame != null ?  maxFrame.GetFrame("SlotArrowsReelActive") : new SyncFrame();
+			SyncFrame leadingFrame = leadingSlot != null ?  leadingSlot.GetFrame("SlotArrowsReelActive") : new SyncFrame();
 
 			var slot = slots.Where(i => i.groupID == e.object_id).FirstOrDefault();
 			if (slot != null) 
 			{
-				slot.PlayAnimation("SlotArrowsReelActive", syncFrame: maxActiveHand);
+				slot.PlayAnimation("SlotArrowsReelActive", syncFrame: leadingFrame);
 			}
 		}
 
 		if (e.name == "slot/symbolputback")
 		{
 			var slots = lampGroups.Where(i => i.groupName == "slots" && i.gameObject.activeInHierarchy);
-			var maxFrame = slots.OrderByDescending(i => i.GetFrame("SlotArrowsReelSpinning").ID).FirstOrDefault();
-			SyncFrame maxSpinningHand = maxFrame != null ? maxFrame.GetFrame("SlotArrowsReelSpinning") : new SyncFrame();
+			var leadingSlot = slots.OrderByDescending(i => i.GetFrame("SlotArrowsReelSpinning").ID).FirstOrDefault();
+			SyncFrame leadingFrame = leadingSlot != null ? leadingSlot.GetFrame("SlotArrowsReelSpinning") : new SyncFrame();
 
 			var slot = slots.Where(i => i.groupID == e.object_id).FirstOrDefault();
 			if (slot != null) 
 			{
-				slot.PlayAnimation("SlotArrowsReelSpinning", syncFrame: maxSpinningHand);
+				slot.PlayAnimation("SlotArrowsReelSpinning", syncFrame: leadingFrame);
 			}
 		}
 	}
