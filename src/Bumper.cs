@@ -8,7 +8,7 @@ public class Bumper : MonoBehaviour, IBoardElement
 	public int Id;
 	private int maxLevel = 15;
 	private int winLevel = 14;
-	private int populLevel = 7;
+	private int popupLevel = 7;
 	[SerializeField]
 	private SmartAudio m_bumpAudio;
 	[SerializeField]
@@ -62,15 +62,15 @@ public class Bumper : MonoBehaviour, IBoardElement
 		// Both checks read the already-changed level, so each event fires only on the hit that
 		// reaches that exact value.
 		bool reachWinLevel = Level == winLevel;
-		bool popUpLevel    = Level == populLevel;
-		if (reachWinLevel || popUpLevel)
+		bool reachPopupLevel = Level == popupLevel;
+		if (reachWinLevel || reachPopupLevel)
 		{
 			collideAndSound.Reset();
 		} 
 		var audio = m_bumpAudio;
 		// Win sound overrides popup sound, which overrides the plain bump sound; the later
 		// assignment wins.
-		audio = popUpLevel ? m_popupAudio : audio;
+		audio = reachPopupLevel ? m_popupAudio : audio;
 		audio = reachWinLevel ? m_winAudio : audio;
 		collideAndSound.SetAudio(audio);
 		// Above the win level (15) the lights are left as they were.
@@ -78,7 +78,7 @@ public class Bumper : MonoBehaviour, IBoardElement
 		{
 			// Lights show the level within a cycle of 7: level 9 lights 2 sprites, level 7 lights
 			// none, level 14 lights none.
-			var count = Level % populLevel;
+			var count = Level % popupLevel;
 			for (int i = 0; i < lightSprites.Length; i++)
 			{
 				var turnOn       = i + 1 <= count;
@@ -86,11 +86,11 @@ public class Bumper : MonoBehaviour, IBoardElement
 				lightSprites[i].color = SetAlphaToColor(currentColor, turnOn ? 1f : 0.25f);
 			}
 		}
-		if (popUpLevel)
+		if (reachPopupLevel)
 		{
-			foreach (var axx in bumperAnimators)
+			foreach (var animator in bumperAnimators)
 			{
-				axx.SetTrigger("popup");
+				animator.SetTrigger("popup");
 			}
 
 			location.TriggerEvent("bumper/popup", -1, Id, 0, lastCoin, this);
@@ -140,17 +140,17 @@ public class Bumper : MonoBehaviour, IBoardElement
 	{
 		if (!gameObject.activeInHierarchy) return;
 
-		foreach (var x in lightSprites)
+		foreach (var lightSprite in lightSprites)
 		{
-			x.color = SetAlphaToColor(x.color, 0.25f);
+			lightSprite.color = SetAlphaToColor(lightSprite.color, 0.25f);
 		}
 		// Animators are reset only if the popup trigger could have played, i.e. the level reached
 		// 7.
-		if (Level >= populLevel)
+		if (Level >= popupLevel)
 		{
-			foreach (var axx in bumperAnimators)
+			foreach (var animator in bumperAnimators)
 			{
-				axx.SetTrigger("reset");
+				animator.SetTrigger("reset");
 			}
 		}
 		// Level is set last because the change handler reads it; resetting from a non-zero level
