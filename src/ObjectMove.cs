@@ -118,7 +118,7 @@ public class ObjectMove : MonoBehaviour, IBoardDynamicElement
         return 0;
     }
 
-    void UpdateDurationCallback(float value, float ratio)
+    void UpdateSpeedCallback(float value, float ratio)
     {
         Speed = value;
     }
@@ -133,11 +133,11 @@ public class ObjectMove : MonoBehaviour, IBoardDynamicElement
             isMissedEndWork = false;
             return;
         }
-        float from = startMovingSpeed;
-        float to = 0.0f;
+        float to = startMovingSpeed;
+        float from = 0.0f;
         float animDuration = 0.25f;
         // Speed ramps from 0 up to the full sweep speed over a quarter second.
-        LeanTween.value(gameObject, UpdateDurationCallback, to, from, animDuration);
+        LeanTween.value(gameObject, UpdateSpeedCallback, from, to, animDuration);
     }
 
     public void EndWork()
@@ -152,7 +152,7 @@ public class ObjectMove : MonoBehaviour, IBoardDynamicElement
         float from = speed;
         float to = 0.0f;
         float animDuration = 0.25f;
-        LeanTween.value(gameObject, UpdateDurationCallback, from, to, animDuration);
+        LeanTween.value(gameObject, UpdateSpeedCallback, from, to, animDuration);
     }
 
     public bool IsActive
