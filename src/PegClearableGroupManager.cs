@@ -112,9 +112,9 @@ public class PegClearableGroupManager : MonoBehaviour, IBoardElement, IPegGroupM
         pegsWereHidden = false;
     }
 
-    private void UpdateValueCallback(float value, object obj)
+    private void UpdateValueCallback(float value, object pegObject)
     {
-        GameObject peg = obj as GameObject;
+        GameObject peg = pegObject as GameObject;
         Peg pegComponent = null;
         Collider2D collider = null;
         ObjectCollideAndSound collideAndSound = null;

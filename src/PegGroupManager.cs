@@ -123,7 +123,7 @@ public class PegGroupManager : MonoBehaviour, IBoardElement, IPegGroupManager
 
         // Counted before the change, so 1 means this peg is the last one at the lowest state.
         var pegCount = GetPegCountOfMinStateLeft();
-        var isOldSate = peg.State == minPegState;
+        var wasAtMinState = peg.State == minPegState;
         // The materials array needs at least maxPegState + 2 entries, since the state can reach
         // maxPegState + 1.
         int newPegState = Mathf.Clamp(minPegState + 1, (int)PegState.Disabled, maxPegState + 1);
@@ -136,12 +136,12 @@ public class PegGroupManager : MonoBehaviour, IBoardElement, IPegGroupManager
         }
         else
         {
-            if (isOldSate) peg.ResetAudio();
-            peg.SetAudio(GetAudio(peg.State, isOldSate));
+            if (wasAtMinState) peg.ResetAudio();
+            peg.SetAudio(GetAudio(peg.State, wasAtMinState));
             
             // Raising minPegState advances the whole group one level and raises peg/activate with
             // the new level.
-            if (isOldSate)
+            if (wasAtMinState)
             {
                 minPegState++;
                 location.TriggerEvent("peg/activate", minPegState, -1, 0, coin, this);
