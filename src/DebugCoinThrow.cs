@@ -28,18 +28,18 @@ public class DebugCoinThrow : MonoBehaviour, IPointerClickHandler
     {
         if (AppMode.Instance.Settings.IsDevMode)
         {
-            var m = Input.mousePosition;
+            var clickPosition = Input.mousePosition;
             // ScreenToWorldPoint needs a distance from the camera. This fixed depth places the
             // point on the drop plane.
-            m.z = 9.59f;
-            var clkScrPos = mainCam.ScreenToWorldPoint(m);
+            clickPosition.z = 9.59f;
+            var clickWorldPosition = mainCam.ScreenToWorldPoint(clickPosition);
             if (matchManager.IsCoinCanBeDropped && matchManager.BetSize.HasValue)
             {
                 if (matchManager.BetSize.HasValue)
                 {
                     if (user.MoneyCount >= matchManager.BetSize.Value)
                     {
-                        m_ballGenerator.GenerateNew(matchManager.BetSize.Value, clkScrPos.x, clkScrPos.y);
+                        m_ballGenerator.GenerateNew(matchManager.BetSize.Value, clickWorldPosition.x, clickWorldPosition.y);
                     }
                 }
             }

@@ -76,8 +76,8 @@ public class DigitalLabel : MonoBehaviour
 
     private void UpdateShownText()
     {
-        int val = 0;
-        var isValieNum = int.TryParse(text, out val);
+        int number = 0;
+        var isNumber = int.TryParse(text, out number);
 
         // Longer text is cut to the first 9 characters, not the last.
         if (text.Length > maxSignCount)
@@ -89,7 +89,7 @@ public class DigitalLabel : MonoBehaviour
             shownText = text;
         }
 
-        if (isValieNum)
+        if (isNumber)
         {
             // Separators are placed by length, for example 1234567 becomes 1,234,567. The checks
             // use the untruncated length.
@@ -133,11 +133,11 @@ public class DigitalLabel : MonoBehaviour
             entry.enabled = i < text.Length;
         }
 
-        var actualCoinsCount = shownText.Replace("\u200A", string.Empty);
+        var textWithoutHairSpaces = shownText.Replace("\u200A", string.Empty);
         for (var i = 0; i < bottomEffectRenderers.Length; i++)
         {
             var entry = bottomEffectRenderers[i];
-            entry.enabled = i < actualCoinsCount.Length;
+            entry.enabled = i < textWithoutHairSpaces.Length;
         }
     }
 

@@ -66,9 +66,9 @@ public class XPLineController : MonoBehaviour
     /// </summary>
     public void AddFakeProgress()
     {
-        var lvl = progress == 1f;
+        var wasFull = progress == 1f;
         progress = Mathf.Clamp01(progress + 0.1f);
-        if (progress == 1f && lvl)
+        if (progress == 1f && wasFull)
         {
             progress = 0f;
         }
