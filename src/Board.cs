@@ -23,13 +23,13 @@ public class Board : MonoBehaviour {
 	protected void Initialize() {
 		boardElements = transform.GetComponentsInChildren<IBoardElement>(true);
 
-		IBoardDynamicElement[] boardScenaElements = transform.GetComponentsInChildren<IBoardDynamicElement>(true);
+		IBoardDynamicElement[] boardSceneElements = transform.GetComponentsInChildren<IBoardDynamicElement>(true);
 		IBoardDynamicElement[] boardUIElements = uiGameObject.GetComponentsInChildren<IBoardDynamicElement>(true);
 		// Scene elements come first, then UI elements, so begin and end calls reach them in that
 		// order.
-		boardDynamicElements = new IBoardDynamicElement[boardScenaElements.Length + boardUIElements.Length];
-		boardScenaElements.CopyTo(boardDynamicElements, 0);
-		boardUIElements.CopyTo(boardDynamicElements, boardScenaElements.Length);
+		boardDynamicElements = new IBoardDynamicElement[boardSceneElements.Length + boardUIElements.Length];
+		boardSceneElements.CopyTo(boardDynamicElements, 0);
+		boardUIElements.CopyTo(boardDynamicElements, boardSceneElements.Length);
 
 		collideAndSound = GetComponent<ObjectCollideAndSound>();
 		collideAndSound.SetAudio(startMatchSound);

@@ -23,7 +23,7 @@ public class EndlessBoard : Board {
 	}
 
 	void Start() {
-		Func<bool> checkBoardNoIsActive = () => {
+		Func<bool> isNoDynamicElementActive = () => {
 			foreach (var boardDynamicElement in boardDynamicElements) {
 				if (boardDynamicElement.IsActive) {
 					return false;
@@ -33,7 +33,7 @@ public class EndlessBoard : Board {
 		};
 		// Pause mode gets a 5-second value and a check that is true only when no dynamic element
 		// is active.
-		matchManager.InitPauseMode(5f, checkBoardNoIsActive);
+		matchManager.InitPauseMode(5f, isNoDynamicElementActive);
 	}
 
 	/// <summary>

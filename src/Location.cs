@@ -217,10 +217,10 @@ public class Location: Singleton<Location>
   {
     PelviRen.WebApi.Models.Features.Features features = gameConfig.Features;
     
-    string locationId = "physics_" + gameConfig.Locations.FirstOrDefault().Id;
+    string featureName = "physics_" + gameConfig.Locations.FirstOrDefault().Id;
     
     double? gravity = features.GetProperty<double?>("physics", "gravity", null);
-    LocationPhysicsFeature feature = features.GetFeature<LocationPhysicsFeature>(locationId);
+    LocationPhysicsFeature feature = features.GetFeature<LocationPhysicsFeature>(featureName);
     
     if (gravity.HasValue)
     {
