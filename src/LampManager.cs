@@ -36,8 +36,7 @@ public class LampManager : Singleton<LampManager>
     /// </summary>
     private void Initialize()
     {
-        string json = string.Empty;
-        json = gameConfig.LightingAnimationJson;
+        string json = gameConfig.LightingAnimationJson;
         if (!string.IsNullOrEmpty(json))
         {
             lights = JsonConvert.DeserializeObject<Lights>(json);
