@@ -94,11 +94,9 @@ public class BonusManager : MonoBehaviour
         }
         if(currentBonus != null)
         {
-            // Despite the names, both flags are true when the value is zero, so the model is told
-            // that a bonus can be collected.
-            bool cdNoZeroed = currentBonus.Cooldown.TotalSeconds == 0;
-            bool timerNoZeroed = currentBonus.Timer.TotalSeconds == 0;
-            Singleton<BonusManagerModel>.Instance.BonusesReceived(cdNoZeroed && timerNoZeroed);
+            bool isCooldownOver = currentBonus.Cooldown.TotalSeconds == 0;
+            bool isTimerOver = currentBonus.Timer.TotalSeconds == 0;
+            Singleton<BonusManagerModel>.Instance.BonusesReceived(isCooldownOver && isTimerOver);
         }
         if (BonusReceived != null)
         {
@@ -125,11 +123,11 @@ public class BonusManager : MonoBehaviour
             bonuses.Remove(currentBonus);
         }
        
-        foreach (var i in bonuses)
+        foreach (var bonus in bonuses)
         {
             // Other bonuses are counted down by the time since the last reply or processing. The
             // current bonus is not counted down, because the server copy is already up to date.
-            i.UpdateBonusCorrespondToTime(receiveBonusesTime);
+            bonus.UpdateBonusCorrespondToTime(receiveBonusesTime);
         }
 
         receiveBonusesTime = Time.realtimeSinceStartup;
