@@ -172,7 +172,7 @@ public class AppStart : MonoBehaviour, ILoginService
 
                         user.MoneyCount = (int)profile.Wallet.GetWalletValue(Currencies.CoinsId);
                         Debug.Log("User name:" + profile.UserName);
-                        leaderboard.Init("coins");
+                        leaderboard.Init(Currencies.CoinsId);
                         // Removed first, so that another login does not add the handler again.
                         leaderboard.PrizeUsed -= Leaderboard_PrizeUsed;
                         leaderboard.PrizeUsed += Leaderboard_PrizeUsed;

@@ -1,6 +1,7 @@
 using Assets.Platform.StoreComponent.Scripts;
 using Assets.Platform.WebApi.Core;
 using Assets.Platform.WebApi.DTO;
+using Assets.WebApi.Models;
 
 public class StorePelviRenMoneyCountLabel : UnityEngine.MonoBehaviour {
 
@@ -42,7 +43,7 @@ public class StorePelviRenMoneyCountLabel : UnityEngine.MonoBehaviour {
 	void User_PurchaseSuccessfulCompleted(object sender, System.EventArgs e) {
 		PurchaserUserService purchaserUService = Assets.Platform.WebApi.Core.Singleton<PurchaserUserService>.Instance;
 		purchaserUService.GetProfile(delegate (UserProfile<object> profile) {
-			Singleton<User>.Instance.MoneyCount = (int)profile.Wallet.GetWalletValue("coins");
+			Singleton<User>.Instance.MoneyCount = (int)profile.Wallet.GetWalletValue(Currencies.CoinsId);
 		});
 	}
 
