@@ -184,7 +184,7 @@ namespace Assets.Platform.LeaderBoard.Scripts
                 // Position 0 is a player not ranked yet, who has no row to compare.
                 if (userScore.Position > 0 && userScore.Position <= scores.Count)
                 {
-                    var userPositionInScores = scores[(int)userScore.Position - 1];
+                    var userPositionInScores = scores[userScore.Position - 1];
 
                     if (userPositionInScores.Position != userScore.Position ||
                         userPositionInScores.Score != userScore.Score ||

@@ -94,7 +94,7 @@ namespace PelviRen.WebApi.Models.Features
                     }
                 }
 
-                return newFeature as T;
+                return newFeature;
             }
             // Null when the feature name is absent.
             return null;

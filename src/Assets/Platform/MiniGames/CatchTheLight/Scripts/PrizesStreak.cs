@@ -53,7 +53,7 @@ namespace Assets.Platform.MiniGames.CatchTheLight.Scripts
 
             UpdateStreakHighlight(true);
 
-            return CurrentPrize != null ? (Int64)CurrentPrize.Amount : 0;
+            return CurrentPrize != null ? CurrentPrize.Amount : 0;
         }
 
         public Int64 DecAndGetPrize()
@@ -66,7 +66,7 @@ namespace Assets.Platform.MiniGames.CatchTheLight.Scripts
 
             UpdateStreakHighlight(false);
 
-            return CurrentPrize != null ? (Int64)CurrentPrize.Amount : 0;
+            return CurrentPrize != null ? CurrentPrize.Amount : 0;
         }
 
         private void UpdateStreakHighlight(Boolean isAnimated)
