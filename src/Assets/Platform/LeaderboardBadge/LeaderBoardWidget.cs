@@ -194,8 +194,7 @@ namespace Assets.Platform.LeaderboardBadge
               timeLeftPanel.gameObject.SetActive(true);
               connectToFBPanel.SetActive(false);
 
-              var contestSecondsLeft = leaderboard.DefaultLeaderBoardContestSecondsLeft;
-              timeLeftPanel.SetTimer((int) (contestSecondsLeft));
+              timeLeftPanel.SetTimer((int)leaderboard.DefaultLeaderBoardContestSecondsLeft);
             }
           }
 

@@ -46,8 +46,7 @@ namespace Assets.Platform.WebApi {
         /// </summary>
         public bool IsNenworkReachable {
             get {
-                var result = Application.internetReachability != NetworkReachability.NotReachable;
-                return result;
+                return Application.internetReachability != NetworkReachability.NotReachable;
             }
         }
 

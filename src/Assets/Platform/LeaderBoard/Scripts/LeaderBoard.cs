@@ -364,9 +364,7 @@ namespace Assets.Platform.LeaderBoard.Scripts
                 {
                     var item = itemsQuery.First();
 
-                    var countAll = item.Content.Where(it => it.ItemId == this.currencyId).Sum(it => it.Amount);
-
-                    return countAll;
+                    return item.Content.Where(it => it.ItemId == this.currencyId).Sum(it => it.Amount);
                 }
             }
 
