@@ -110,15 +110,15 @@ namespace Assets.Platform.LeaderBoard.Scripts
 
             if (LeaderboardService.Instance != null)
             {
-                LeaderboardService.Instance.GetAll((lbList) =>
+                LeaderboardService.Instance.GetAll((leaderboards) =>
                 {
-                    this.leaderBoardsList = lbList;
+                    this.leaderBoardsList = leaderboards;
 
                     if (this.IsDefaultLeaderBoardAvailable)
                     {
-                        // This reads lbList[0] directly, before the getter above may add the
+                        // This reads leaderboards[0] directly, before the getter above may add the
                         // player's row, so it can log 0.
-                        Debug.Log(("Default Leaderboards received! Scores.Count=" + lbList[0].Scores.Count)
+                        Debug.Log(("Default Leaderboards received! Scores.Count=" + leaderboards[0].Scores.Count)
                         .ToColorGreen());
                     }
 
@@ -184,18 +184,18 @@ namespace Assets.Platform.LeaderBoard.Scripts
                 // Position 0 is a player not ranked yet, who has no row to compare.
                 if (userScore.Position > 0 && userScore.Position <= scores.Count)
                 {
-                    var userPositionInScores = scores[userScore.Position - 1];
+                    var scoreAtUserPosition = scores[userScore.Position - 1];
 
-                    if (userPositionInScores.Position != userScore.Position ||
-                        userPositionInScores.Score != userScore.Score ||
-                        userPositionInScores.UserAvatar != userScore.UserAvatar ||
-                        userPositionInScores.UserId != userScore.UserId ||
-                        userPositionInScores.UserName != userScore.UserName)
+                    if (scoreAtUserPosition.Position != userScore.Position ||
+                        scoreAtUserPosition.Score != userScore.Score ||
+                        scoreAtUserPosition.UserAvatar != userScore.UserAvatar ||
+                        scoreAtUserPosition.UserId != userScore.UserId ||
+                        scoreAtUserPosition.UserName != userScore.UserName)
                     {
                         Debug.LogWarning("[Responce verefication issue] UserScore (position=" + userScore.Position +
                             ") from DefaultLeaderBoard not equal to the same user in Scores list: " +
-                            "\n userScore.UserId=" + userScore.UserId + " position[" + userScore.Position + "].UserId=" + userPositionInScores.UserId +
-                            "\n userScore.UserName=" + userScore.UserName + " position[" + userScore.Position + "].UserId=" + userPositionInScores.UserName);
+                            "\n userScore.UserId=" + userScore.UserId + " position[" + userScore.Position + "].UserId=" + scoreAtUserPosition.UserId +
+                            "\n userScore.UserName=" + userScore.UserName + " position[" + userScore.Position + "].UserId=" + scoreAtUserPosition.UserName);
                     }
                 }
             }
@@ -426,10 +426,10 @@ namespace Assets.Platform.LeaderBoard.Scripts
             {
                 var winItems = this.GetWinPrizeItemsInInventory(settings.LeaderboardPrizeLabelId);
 
-                foreach (var s in winItems)
+                foreach (var winItem in winItems)
                 {
-                    Debug.Log("UseItem: " + s.ItemId);
-                    Singleton<LeaderBoadrUserService>.Instance.UseItem(s, (resp) =>
+                    Debug.Log("UseItem: " + winItem.ItemId);
+                    Singleton<LeaderBoadrUserService>.Instance.UseItem(winItem, (resp) =>
                     {
                         // This is raised once for each prize item the server answers for.
                         this.PrizeUsed(this, System.EventArgs.Empty);

@@ -55,8 +55,8 @@ namespace Assets.Platform.LeaderBoard.Scripts.View
 
         private void Instance_OnUpdatedEventHandler() {
             if (LeaderBoard.Instance.DefaultLeaderBoard != null) {
-                LeaderboardViewModel lb = LeaderBoard.Instance.DefaultLeaderBoard;
-                int cellCount = lb.Prizes.Count;
+                LeaderboardViewModel leaderboard = LeaderBoard.Instance.DefaultLeaderBoard;
+                int cellCount = leaderboard.Prizes.Count;
                 if (cellCount > 0) {
                     // The scroll view is set up only once, with the first non-empty prize count;
                     // later updates do not change the cell count.

@@ -77,20 +77,20 @@ namespace Assets.Platform.LeaderBoard.Scripts.View
         var infinityRect = infinityScrollView.GetComponent<RectTransform>();
         // Half the current width is used as the horizontal offset on both sides, so the width
         // stays as it was.
-        var infinityWidth = infinityRect.GetWidth() / 2;
+        var halfWidth = infinityRect.GetWidth() / 2;
         // Timed contests show the bottom panel, so the list's bottom edge is raised by 220 units
         // to stay clear of it; the top inset of 388 is the same in both cases.
         if (currentLeaderBoard.Period != Period.Ever)
         {
           bottomPanel.SetActive(true);
-          infinityRect.offsetMin = new Vector2(-infinityWidth, 220);
-          infinityRect.offsetMax = new Vector2(infinityWidth, -388);
+          infinityRect.offsetMin = new Vector2(-halfWidth, 220);
+          infinityRect.offsetMax = new Vector2(halfWidth, -388);
         }
         else
         {
           bottomPanel.SetActive(false);
-          infinityRect.offsetMin = new Vector2(-infinityWidth, 0);
-          infinityRect.offsetMax = new Vector2(infinityWidth, -388);
+          infinityRect.offsetMin = new Vector2(-halfWidth, 0);
+          infinityRect.offsetMax = new Vector2(halfWidth, -388);
         }
       }
     }

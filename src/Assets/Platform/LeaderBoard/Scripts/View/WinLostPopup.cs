@@ -35,13 +35,13 @@ namespace Assets.Platform.LeaderBoard.Scripts.View
 
     private void OnEnable()
     {
-      var placeIndex = LeaderBoard.Instance.WinPlace;
+      var place = LeaderBoard.Instance.WinPlace;
       prizeAmountText.text = LeaderBoard.Instance.WinPrizeCoins.LongToStr();
 
       // WinPlace is 1-based, hence the minus one for the cup index below.
-      placeText.text = "YOUR PLACE: <color=yellow>" + placeIndex + "</color>";
+      placeText.text = "YOUR PLACE: <color=yellow>" + place + "</color>";
 
-      prizeSpriteDefault = GetDefaultPrizeImage(placeIndex - 1);
+      prizeSpriteDefault = GetDefaultPrizeImage(place - 1);
       // Both images are blanked first so the previous win's sprites do not show while the
       // downloads are pending.
       prizeImage.sprite = emptySprite;
@@ -71,10 +71,10 @@ namespace Assets.Platform.LeaderBoard.Scripts.View
         prizeImage.sprite = prizeSpriteDefault;
       }
 
-      var imageUrlx = LeaderBoard.Instance.CurrencyImageUrl;
-      if (!string.IsNullOrEmpty(imageUrlx))
+      var currencyImageUrl = LeaderBoard.Instance.CurrencyImageUrl;
+      if (!string.IsNullOrEmpty(currencyImageUrl))
       {
-        Assets.Platform.WebApi.Core.Singleton<SpriteLoader>.Instance.GetSprite(imageUrlx, (sprite, url) =>
+        Assets.Platform.WebApi.Core.Singleton<SpriteLoader>.Instance.GetSprite(currencyImageUrl, (sprite, url) =>
         {
           if (sprite)
           {
