@@ -49,9 +49,9 @@ namespace Assets.Platform.ForceUpdate
                     {
                         isCheckRequestSent = true;
 						// Update info is fetched once and cached; later prompts reuse it.
-						Singleton<ApplicationService>.Instance.CheckForUpdates(res =>
+						Singleton<ApplicationService>.Instance.CheckForUpdates(info =>
 						{
-							updateInfo = res;
+							updateInfo = info;
 							SuggestUpdate(code != 200);
 							
 						});

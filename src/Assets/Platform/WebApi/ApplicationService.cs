@@ -16,9 +16,9 @@ namespace Assets.Platform.WebApi {
         /// </summary>
         public void GetSettings(Action<ApplicationSettings> callback) {
             if (_settings == null) {
-                SafeRequestAuth<ApplicationSettings>("application/settings", (x) => {
-                    _settings = x;
-                    callback(x);
+                SafeRequestAuth<ApplicationSettings>("application/settings", (settings) => {
+                    _settings = settings;
+                    callback(settings);
                 }, null);
             } else
                 callback(_settings);
@@ -28,8 +28,8 @@ namespace Assets.Platform.WebApi {
         /// Update info is never cached, so every call reaches the server.
         /// </summary>
         public void CheckForUpdates(Action<UpdateInfoViewModel> callback) {
-            SafeRequest<UpdateInfoViewModel>("application/CheckForUpdates", (x) => {
-                callback(x);
+            SafeRequest<UpdateInfoViewModel>("application/CheckForUpdates", (updateInfo) => {
+                callback(updateInfo);
             }, null);
         }
     }

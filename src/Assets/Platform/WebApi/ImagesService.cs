@@ -15,9 +15,9 @@ namespace Assets.Platform.WebApi
         /// </summary>
         public void Init(Action onReady, DeviceType deviceType)
         {
-            SafeRequest<Dictionary<string, string>>("images/" + deviceType, list =>
+            SafeRequest<Dictionary<string, string>>("images/" + deviceType, imageUrls =>
             {
-                images = list ?? new Dictionary<string, string>();
+                images = imageUrls ?? new Dictionary<string, string>();
                 onReady();
             });
         }

@@ -14,20 +14,20 @@ namespace Assets.Platform.WebApi.Core
         /// </summary>
         public static string GetPropertyName<T>(this Expression<Func<T>> propertyLambda)
         {
-            var me = propertyLambda.Body as MemberExpression;
-            if (me == null)
+            var memberExpression = propertyLambda.Body as MemberExpression;
+            if (memberExpression == null)
             {
                 throw new System.ArgumentException("You must pass a lambda of the form: '() => Class.Property' or '() => object.Property'");
             }
-            return me.Member.Name;
+            return memberExpression.Member.Name;
         }
         /// <summary>
         /// The lambda body must be a member access, such as x =&gt; x.Name giving "Name".
         /// </summary>
         public static string GetPropertyName<TSource, TProperty>(this Expression<Func<TSource, TProperty>> propertyLambda)
         {
-            var me = propertyLambda.Body as MemberExpression;
-            return me.Member.Name;
+            var memberExpression = propertyLambda.Body as MemberExpression;
+            return memberExpression.Member.Name;
         }
         /// <summary>
         /// A null wallet or an unknown currency both read as 0, so a missing entry cannot be told
