@@ -121,12 +121,12 @@ namespace Assets.Platform
 			
 			foreach (var go in SceneManager.GetActiveScene().GetRootGameObjects())
 			{
-				var ssh = go.GetComponent<SimpleSoundHelper>();
-				if (ssh != null)
+				var soundHelper = go.GetComponent<SimpleSoundHelper>();
+				if (soundHelper != null)
 				{
 					Debug.Log("<color=magenta>SimpleSoundHelper is found. </color>");
 					isSimpleSoundHelperExists = true;
-					DontDestroyOnLoad(ssh.gameObject);
+					DontDestroyOnLoad(soundHelper.gameObject);
 				}
 			}
 			// The UI camera of a canvas already set up in the scene is reused. It is kept across

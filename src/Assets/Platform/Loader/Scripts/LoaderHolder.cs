@@ -23,7 +23,7 @@ namespace Assets.Platform.Loader.Scripts
     [SerializeField] private string loginServiceName;
     private ILoginService loginService;
 
-    private AsyncOperation async;
+    private AsyncOperation loadOperation;
     
     void Awake()
     {
@@ -31,8 +31,8 @@ namespace Assets.Platform.Loader.Scripts
       {
         // The optional login service is located by GameObject name; without it, either button
         // loads the main scene directly.
-        var loaderServiceObject = GameObject.Find(this.loginServiceName);
-        if(loaderServiceObject) loginService = loaderServiceObject.GetComponent<ILoginService>();
+        var loginServiceObject = GameObject.Find(this.loginServiceName);
+        if(loginServiceObject) loginService = loginServiceObject.GetComponent<ILoginService>();
       }
 
       if(loginService != null)
@@ -173,9 +173,9 @@ namespace Assets.Platform.Loader.Scripts
 
     private IEnumerator LoadLevel(string name)
     {
-      async = SceneManager.LoadSceneAsync(name);
+      loadOperation = SceneManager.LoadSceneAsync(name);
 
-      yield return async;
+      yield return loadOperation;
 
       Debug.Log($"Level {name} loading complete".ToColorWhite());
       Debug.Log("=====================================");
