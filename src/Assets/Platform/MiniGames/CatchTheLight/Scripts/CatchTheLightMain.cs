@@ -72,12 +72,12 @@ namespace Assets.Platform.MiniGames.CatchTheLight.Scripts
                 {
                     // Returns false if the lamps are paused after a previous catch, which counts
                     // as a miss below.
-                    Boolean isCharacterCatched = lampsStreak.CatchTheLight();
+                    Boolean isLightCaught = lampsStreak.CatchTheLight();
 
-                    Debug.Log("Try catchTheLight! result=" + isCharacterCatched);
+                    Debug.Log("Try catchTheLight! result=" + isLightCaught);
                 
                     Int64 prizeValue = 0;
-                    if (isCharacterCatched)
+                    if (isLightCaught)
                     {
                         prizeValue = prizesStreak.IncAndGetPrize();
                         // No prize above the one just reached means the top of the ladder, so the
