@@ -39,9 +39,8 @@ public class CollectButton : MonoBehaviour, IPointerClickHandler {
     }
 
     private void User_MoneyCountChanged(object sender, MoneyEventArgs e) {
-        // This flag is true when the balance is below the bet, despite its name. A missing bet
-        // counts as 0, so the button never glows then.
-        var isBetReached = user.MoneyCount < matchManager.BetSize.GetValueOrDefault();
+        // A missing bet counts as 0, so the button never glows then.
+        var isBalanceBelowBet = user.MoneyCount < matchManager.BetSize.GetValueOrDefault();
         var isEmitParticles = user.MoneyWonCount > 0;
 
         // Particles play only during the slowed counter animation that follows a collect. Any
@@ -55,22 +54,22 @@ public class CollectButton : MonoBehaviour, IPointerClickHandler {
             particles.StopEmitParticles();
         }
 
-        animator.SetBool("IsGlowing", isBetReached && isEmitParticles);
+        animator.SetBool("IsGlowing", isBalanceBelowBet && isEmitParticles);
     }
 
     private void User_MoneyWonCountChanged(object sender, MoneyEventArgs e) {
-        var isBetReached = user.MoneyCount < matchManager.BetSize.GetValueOrDefault();
+        var isBalanceBelowBet = user.MoneyCount < matchManager.BetSize.GetValueOrDefault();
         var isEmitParticles = user.MoneyWonCount > 0;
         // The button is clickable only while there are uncollected winnings.
         button.interactable = isEmitParticles;
 
-        animator.SetBool("IsGlowing", isBetReached && isEmitParticles);
+        animator.SetBool("IsGlowing", isBalanceBelowBet && isEmitParticles);
     }
 
     private void MatchManager_BetWasSet(object sender, System.EventArgs e) {
-        var isBetReached = user.MoneyCount < matchManager.BetSize.GetValueOrDefault();
+        var isBalanceBelowBet = user.MoneyCount < matchManager.BetSize.GetValueOrDefault();
         var isEmitParticles = user.MoneyWonCount > 0;
-        animator.SetBool("IsGlowing", isBetReached && isEmitParticles);
+        animator.SetBool("IsGlowing", isBalanceBelowBet && isEmitParticles);
     }
 
     /// <summary>
