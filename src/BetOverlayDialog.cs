@@ -87,26 +87,26 @@ public class BetOverlayDialog : MonoBehaviour
     private void GetMaxBetAndCoinCount(int[] bets, int[] coins, int money, out int maxBet, out int maxCoinCount)
     {
         // Sentinel no remainder can exceed, so the first affordable pair always wins.
-        int currentResult = int.MaxValue;
+        int smallestRemainder = int.MaxValue;
         int betResult = 0;
-        int coinCounResult = 0;
+        int coinCountResult = 0;
         for (int betIndex = 0; betIndex < bets.Length; betIndex++)
         {
             for (int coinIndex = 0; coinIndex < coins.Length; coinIndex++)
             {
                 int bet = bets[betIndex];
                 int coinCount = coins[coinIndex];
-                int result = money - bet * coinCount;
-                if (result >= 0 && currentResult > result)
+                int remainder = money - bet * coinCount;
+                if (remainder >= 0 && smallestRemainder > remainder)
                 {
-                    currentResult = result;
+                    smallestRemainder = remainder;
                     betResult = bet;
-                    coinCounResult = coinCount;
+                    coinCountResult = coinCount;
                 }
             }
         }
 
         maxBet = betResult;
-        maxCoinCount = coinCounResult;
+        maxCoinCount = coinCountResult;
     }
 }
