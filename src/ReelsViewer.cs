@@ -30,7 +30,7 @@ public class ReelsViewer : MonoBehaviour
     private float winTime;
     private float putbackTime;
     private float timeEps = .05f;
-    private int isWarningModeCount = 0;
+    private int warningReelCount = 0;
 
     private void Awake()
     {
@@ -72,7 +72,7 @@ public class ReelsViewer : MonoBehaviour
 
         // Every reel's start raises the count, as its end lowers it; events from other reels within
         // timeEps of the last one start no further sound loop.
-        isWarningModeCount++;
+        warningReelCount++;
         if (warnTime < Time.time - timeEps)
         {
             warnTime = Time.time;
@@ -83,14 +83,14 @@ public class ReelsViewer : MonoBehaviour
     private void R_SelectedSymbolEndWarn(object sender, System.EventArgs e)
     {
         // Lowered on every end event, so the loop stops when no reel is warning.
-        isWarningModeCount--;
+        warningReelCount--;
     }
 
     IEnumerator PlayWarnSounds()
     {
         // Plays the warning every 0.45 seconds while the count is above zero. A new coroutine
         // starts on every accepted start, so loops can overlap.
-        while (isWarningModeCount > 0)
+        while (warningReelCount > 0)
         {
             warnSound.PlayAudio();
             yield return new WaitForSeconds(0.45f);
