@@ -17,7 +17,7 @@ public class TotalBetLabel : MonoBehaviour
     /// Shows coins times denomination, for example 5 × 20 = 100. The label is cleared until both
     /// values are chosen.
     /// </summary>
-    private void Board_BetWasSet(object sender, System.EventArgs e)
+    private void MatchManager_BetWasSet(object sender, System.EventArgs e)
     {
         if (matchManager.ChosenCoinCount.HasValue && matchManager.ChosenCoinDenomination.HasValue)
         {
@@ -34,11 +34,11 @@ public class TotalBetLabel : MonoBehaviour
 
     private void OnEnable()
     {
-        matchManager.BetWasSet += Board_BetWasSet;
+        matchManager.BetWasSet += MatchManager_BetWasSet;
     }
 
     private void OnDisable()
     {
-        matchManager.BetWasSet -= Board_BetWasSet;
+        matchManager.BetWasSet -= MatchManager_BetWasSet;
     }
 }
