@@ -69,9 +69,9 @@ public class BetPanel: MonoBehaviour
 
     if (gameConfig.Locations != null && gameConfig.Locations.Length > 0)
     {
-      var location = gameConfig.Locations[0];
+      var locationConfig = gameConfig.Locations[0];
 
-      bets = location.Bets.Select(i => (int)i).ToArray();
+      bets = locationConfig.Bets.Select(i => (int)i).ToArray();
     }
 
     // With no locations bets stays null and GetValue throws.
