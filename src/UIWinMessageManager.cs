@@ -55,13 +55,13 @@ public class UIWinMessageManager : Singleton<UIWinMessageManager>
             UIWinMessage message = tr.GetComponent<UIWinMessage>();
             if (message)
             {
-                Vector3 v = Camera.main.WorldToViewportPoint(tr.position + (Vector3)message.shift);
+                Vector3 viewportPoint = Camera.main.WorldToViewportPoint(tr.position + (Vector3)message.shift);
 
-                // Viewport coordinates (0..1) map to positions centred on this rect; e.g. v.x 0.75
+                // Viewport coordinates (0..1) map to positions centred on this rect; e.g. x 0.75
                 // on width 800 gives 200.
                 Vector2 uiMessagePosition = new Vector2(
-                    v.x * rectTransform.sizeDelta.x - rectTransform.sizeDelta.x * 0.5f,
-                    v.y * rectTransform.sizeDelta.y - rectTransform.sizeDelta.y * 0.5f);
+                    viewportPoint.x * rectTransform.sizeDelta.x - rectTransform.sizeDelta.x * 0.5f,
+                    viewportPoint.y * rectTransform.sizeDelta.y - rectTransform.sizeDelta.y * 0.5f);
 
                 Transform newWinMessage;
                 // Reuses a parked popup when there is one, else clones the template found in
@@ -75,27 +75,27 @@ public class UIWinMessageManager : Singleton<UIWinMessageManager>
                     newWinMessage = Instantiate(winMessageItem);
                 }
 
-                var wmRect = newWinMessage.GetComponent<RectTransform>();
-                var wm = newWinMessage.GetComponent<UIWinMessageController>();
+                var winMessageRect = newWinMessage.GetComponent<RectTransform>();
+                var winMessageController = newWinMessage.GetComponent<UIWinMessageController>();
 
                 newWinMessage.SetParent(transform);
                 // First sibling draws the new popup behind those already shown.
                 newWinMessage.SetAsFirstSibling();
-                wmRect.localScale = Vector3.one;
-                wmRect.anchoredPosition = uiMessagePosition + new Vector2(0, -20);
+                winMessageRect.localScale = Vector3.one;
+                winMessageRect.anchoredPosition = uiMessagePosition + new Vector2(0, -20);
                 newWinMessage.gameObject.SetActive(true);
 
                 // Importance is where the win falls between bet and 10x bet: bet 10, win 55 gives
                 // (55-10)/90 = 0.5. A zero bet makes diff zero, and a win on it the most important.
-                var mwIb = e.bet;
-                var mwIb10 = e.bet * 10;
-                int diff = mwIb10 - mwIb;
-                float loc = diff != 0 ? (Mathf.Clamp(e.win_coin_count, mwIb, mwIb10) - mwIb) / (float) diff : 1f;
+                var minWin = e.bet;
+                var maxWin = e.bet * 10;
+                int diff = maxWin - minWin;
+                float importance = diff != 0 ? (Mathf.Clamp(e.win_coin_count, minWin, maxWin) - minWin) / (float) diff : 1f;
 
                 // Holds back the won-money counter until the popup's completion callback updates
                 // it.
                 user.DelayMoneyWonCounter = true;
-                wm.Init(e.win_coin_count, loc, message.delay, RemoveActiveWinMessage, UpdateMoneyWonCountManually, destroyedWinMessages);
+                winMessageController.Init(e.win_coin_count, importance, message.delay, RemoveActiveWinMessage, UpdateMoneyWonCountManually, destroyedWinMessages);
 
                 // Decremented by the popup's completion callback; IsWinMessagesActive reports
                 // whether any are still showing.
