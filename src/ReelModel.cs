@@ -130,10 +130,10 @@ public class ReelModel : MonoBehaviour, IBoardDynamicElement
         // symbolQueue.
         systemSymbolQueue?.Clear();
 
-        foreach (var symbol in queue)
+        foreach (var symbolId in queue)
         {
             // Unknown ids become the enum's zero value via GetSymbolById.
-            systemSymbolQueue.Enqueue(reelManager.GetSymbolById(symbol));
+            systemSymbolQueue.Enqueue(reelManager.GetSymbolById(symbolId));
         }
 
         // When configured, removed symbols are recycled to the back of the system queue so a
