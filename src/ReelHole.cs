@@ -3,11 +3,11 @@ using UnityEngine.Assertions;
 
 public class ReelHole : MonoBehaviour
 {
-    private ReelModel reel;
+    private ReelModel reelModel;
 
     private void Start()
     {
-        reel = GetComponentInParent<ReelModel>();
+        reelModel = GetComponentInParent<ReelModel>();
     }
 
     /// <summary>
@@ -18,7 +18,7 @@ public class ReelHole : MonoBehaviour
         Coin coin = other.GetComponent<Coin>();
         if (coin)
         {
-            reel.PickSymbol(coin);
+            reelModel.PickSymbol(coin);
             coin.DestroyCoin(0.25f);
         }
     }
