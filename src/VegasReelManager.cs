@@ -106,15 +106,13 @@ public class VegasReelManager : MonoBehaviour, IBoardElement
             icons[i] = new Icon(icon.Id, icon.Name, icon.Image, (float)icon.Payout2, (float)icon.Payout3);
         }
 
-        var reels = locationConfig.Reels;
-
-        foreach (var reel in reels)
+        foreach (var reelSetting in locationConfig.Reels)
         {
-            var reelModel = this.reels.FirstOrDefault(i => i.Id == reel.Id);
+            var reelModel = reels.FirstOrDefault(i => i.Id == reelSetting.Id);
             if (reelModel != null)
             {
                 // Speed is scaled by 210, so a configured speed of 2 gives a motor speed of 420.
-                reelModel.ConfigureReelQueue(reel.Icons, 210f * (float)reel.Speed);
+                reelModel.ConfigureReelQueue(reelSetting.Icons, 210f * (float)reelSetting.Speed);
             }
         }
     }
