@@ -99,11 +99,11 @@ public class VegasReelManager : MonoBehaviour, IBoardElement
         icons = new Icon[locationConfig.Icons.Length];
         for (int i = 0; i < locationConfig.Icons.Length; i++)
         {
-            var icon = locationConfig.Icons[i];
+            var iconSetting = locationConfig.Icons[i];
 
             // Icons must be built before GetSymbolById can resolve ids; until then it returns
             // SymbolType.None.
-            icons[i] = new Icon(icon.Id, icon.Name, icon.Image, (float)icon.Payout2, (float)icon.Payout3);
+            icons[i] = new Icon(iconSetting.Id, iconSetting.Name, iconSetting.Image, (float)iconSetting.Payout2, (float)iconSetting.Payout3);
         }
 
         foreach (var reelSetting in locationConfig.Reels)
@@ -324,10 +324,10 @@ public class VegasReelManager : MonoBehaviour, IBoardElement
     {
         if (symbolTexture != null)
         {
-            var sprite = symbolTexture.FirstOrDefault(i => i.symbolType == symbolType);
-            if (sprite != null)
+            var texture = symbolTexture.FirstOrDefault(i => i.symbolType == symbolType);
+            if (texture != null)
             {
-                return sprite.sprite;
+                return texture.sprite;
             }
         }
 
