@@ -393,14 +393,14 @@ public class ReelViewer : MonoBehaviour
     {
         // Short wait before the copy is made.
         yield return new WaitForSeconds(0.25f);
-        ReelManager rm = reelModel.GetComponentInParent<ReelManager>();
-        if (!rm)
+        ReelManager reelManager = reelModel.GetComponentInParent<ReelManager>();
+        if (!reelManager)
         {
             Debug.LogWarning("Can't find 'ReelManager'. ReelModel somehow should be parented to it");
             yield break;
         }
-        UIWinMessage ui = rm.CurrReel.GetComponent<UIWinMessage>();
-        if (!ui)
+        UIWinMessage winMessage = reelManager.CurrReel.GetComponent<UIWinMessage>();
+        if (!winMessage)
         {
             Debug.LogWarning("'ReelManager' should contain <UIWinMessage>");
             yield break;
@@ -410,7 +410,7 @@ public class ReelViewer : MonoBehaviour
         // Converts both world positions to viewport fractions (0 to 1) and then to offsets from
         // the centre of the message manager's rect. For example, x 0.75 on an 800 wide rect gives
         // 600 - 400 = 200.
-        Vector3 winViewPortPos = Camera.main.WorldToViewportPoint(ui.transform.position + (Vector3)ui.shift);
+        Vector3 winViewPortPos = Camera.main.WorldToViewportPoint(winMessage.transform.position + (Vector3)winMessage.shift);
         Vector2 endPoint = new Vector2(winViewPortPos.x * uiWinMMRect.sizeDelta.x - uiWinMMRect.sizeDelta.x * 0.5f,
             winViewPortPos.y * uiWinMMRect.sizeDelta.y - uiWinMMRect.sizeDelta.y * 0.5f);
         Vector3 currPos = Camera.main.WorldToViewportPoint(transform.position);
