@@ -244,10 +244,10 @@ public class EndRoundDialog : MonoBehaviour
     /// Activating the object runs OnEnable, which resets the counter before the animator drives the
     /// count.
     /// </summary>
-    public void Init(int coinCount, bool isSlotWinning, Action action)
+    public void Init(int coinCount, bool isSlotWinning, Action onClosed)
     {
         this.coinCount = coinCount;
-        dialogClosed = action;
+        dialogClosed = onClosed;
         gameObject.SetActive(true);
 
         shadowImage.sprite = isSlotWinning ? slotBackgroundSprite : emptyBackgroundSprite;
