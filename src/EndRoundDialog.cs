@@ -53,15 +53,15 @@ public class EndRoundDialog : MonoBehaviour
         animator = GetComponent<Animator>();
         // The first child particle system is the regular one and the second the huge one; the
         // child order sets which is which.
-        var particles = GetComponentsInChildren<ParticleSystem>();
-        if (particles.Length > 0)
+        var particleSystems = GetComponentsInChildren<ParticleSystem>();
+        if (particleSystems.Length > 0)
         {
-            regularParticles = particles[0];
+            regularParticles = particleSystems[0];
         }
 
-        if (particles.Length > 1)
+        if (particleSystems.Length > 1)
         {
-            hugeParticles = particles[1];
+            hugeParticles = particleSystems[1];
         }
 
         coinCountText = GetComponentInChildren<Text>();
