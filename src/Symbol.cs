@@ -33,12 +33,12 @@ public class Symbol : MonoBehaviour
     {
         RectTransform rectTrfm = GetComponent<RectTransform>();
 
-        Vector3 euleurAngles = rectTrfm.localRotation.eulerAngles;
+        Vector3 eulerAngles = rectTrfm.localRotation.eulerAngles;
         // The z rotation is the negated centre angle, matching the negated angle ReelViewer uses
         // when it spawns the symbol.
-        euleurAngles.z = -CentreAngle;
+        eulerAngles.z = -CentreAngle;
 
-        rectTrfm.localRotation = Quaternion.Euler(euleurAngles);
+        rectTrfm.localRotation = Quaternion.Euler(eulerAngles);
 
         if (Image)
         {
