@@ -167,9 +167,9 @@ public class VegasReelViewer : MonoBehaviour
 
     void ReelModel_SymbolPicked(object sender, ReelEventArgs e)
     {
-        var symbolsNames = symbols.Select(i => i.SymbolType).ToList();
+        var symbolTypes = symbols.Select(i => i.SymbolType).ToList();
         // Search from the second symbol on; fall back to the first match.
-        var secondSymbolIndex = symbolsNames.IndexOf(e.symbol, 1);
+        var secondSymbolIndex = symbolTypes.IndexOf(e.symbol, 1);
         // Stays null when no symbol of the picked type exists; the motor still receives that null.
         Symbol chosenSymbol = null;
         if (secondSymbolIndex >= 0) {
