@@ -35,9 +35,9 @@ public class Icon
         // names, and the position in the enum's value list is cast back to SymbolType, so this
         // assumes the enum values run 0,1,2... in declaration order. A name with no match leaves
         // Symbol as None.
-        var symbolFields = ((SymbolType[])Enum.GetValues(typeof(SymbolType))).Select(i => i.ToString().ToLower()).ToList();
+        var symbolNames = ((SymbolType[])Enum.GetValues(typeof(SymbolType))).Select(i => i.ToString().ToLower()).ToList();
         var normalizedName = name.Replace(" ", string.Empty);
-        var index = symbolFields.IndexOf(normalizedName.ToLower());
+        var index = symbolNames.IndexOf(normalizedName.ToLower());
         if (index >= 0)
         {
             Symbol = (SymbolType)index;
